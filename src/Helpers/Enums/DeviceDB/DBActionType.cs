@@ -1,0 +1,6 @@
+namespace Jetty_Mobile.Helpers.Enums.DeviceDB;
+
+public enum DBActionType
+{
+    Invalid = 0,
+}

@@ -1,0 +1,8 @@
+namespace Jetty_Mobile.Helpers.Enums.DeviceDB;
+
+public enum DBUploadNotificationType
+{
+    Invalid = 0,
+    ProcessComplete = 1,
+    ProcessFailed = 2,
+}

@@ -1,0 +1,11 @@
+namespace Jetty_Mobile.Helpers.Enums;
+
+public enum DomainValidationStatus
+{
+    Undefined,
+    Valid,
+    Invalid,
+    NotJetty,
+    Duplicate,
+    SystemError
+}

@@ -1,0 +1,9 @@
+namespace Jetty_Mobile.Helpers.Enums;
+
+public enum EditAction
+{
+    None,
+    Add,
+    Modify,
+    Delete
+}

@@ -1,0 +1,10 @@
+namespace Jetty_Mobile.Helpers.Enums;
+
+public enum MessagePopupType
+{
+    Information,
+    Exclamation,
+    Question,
+    Warning,
+    Error
+}

@@ -1,0 +1,8 @@
+namespace Jetty_Mobile.Helpers.Enums;
+
+public enum ToastStyle
+{
+    Information,
+    Warning,
+    Error
+}

@@ -1,0 +1,9 @@
+namespace Jetty_Mobile.Helpers.Extensions
+{
+    public class NavigationExtension
+    {
+        public NavigationExtension()
+        {
+        }
+    }
+}

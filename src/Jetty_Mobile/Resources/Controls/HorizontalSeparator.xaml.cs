@@ -1,0 +1,6 @@
+namespace Jetty_Mobile.Resources.Controls;
+
+public partial class HorizontalSeparator : BoxView
+{
+    public HorizontalSeparator() => InitializeComponent();
+}

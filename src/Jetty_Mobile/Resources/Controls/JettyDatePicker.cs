@@ -1,0 +1,8 @@
+namespace Jetty_Mobile.Resources.Controls;
+
+public class JettyDatePicker : DatePicker
+{
+    public JettyDatePicker()
+    {
+    }
+}

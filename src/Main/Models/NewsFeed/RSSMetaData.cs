@@ -1,0 +1,24 @@
+namespace Jetty_Mobile.Models.NewsFeed;
+
+public class RSSMetaData
+{
+    public int rssType
+    {
+        get;
+        set;
+    }
+    public int timing
+    {
+        get;
+        set;
+    }
+
+    public static RSSMetaData BuildSampleMetaData()
+    {
+        RSSMetaData metaData = new RSSMetaData
+        {
+        };
+
+        return metaData;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Jetty_Mobile.Resources.Controls;
+
+using Microsoft.Maui.Controls;
+
+public class JettySwitch : Switch
+{
+    public JettySwitch() : base()
+    {
+    }
+}

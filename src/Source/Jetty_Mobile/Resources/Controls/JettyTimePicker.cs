@@ -1,0 +1,9 @@
+namespace Jetty_Mobile.Resources.Controls;
+
+using Microsoft.Maui.Controls;
+public class JettyTimePicker : TimePicker
+{
+    public JettyTimePicker() : base()
+    {
+    }
+}

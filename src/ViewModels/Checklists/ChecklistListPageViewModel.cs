@@ -1,0 +1,136 @@
+using Autofac;
+
+using Jetty_Mobile.Helpers.ErrorLog;
+using Jetty_Mobile.Models.Checklists;
+using Jetty_Mobile.Services.Checklists;
+
+using System.Collections.ObjectModel;
+
+
+namespace Jetty_Mobile.ViewModels.Checklists
+{
+    public class ChecklistListPageViewModel : BaseListPageViewModel<ChecklistModel>
+    {
+        #region Properties and Variables
+
+        private IChecklistService _checklistService;
+
+        private ChecklistModel _selectedChecklist = new ChecklistModel();
+        public ChecklistModel SelectedChecklist
+        {
+            get => _selectedChecklist;
+            set
+            {
+                ItemListDerivedPropertyChanged();
+                SetValue(ref _selectedChecklist, value);
+                OnPropertyChanged(nameof(SelectedChecklist));
+            }
+        }
+
+        private ObservableCollection<ChecklistTaskModel> _taskItemList = null;
+        public ObservableCollection<ChecklistTaskModel> TaskItemList
+        {
+            get => _taskItemList;
+            set
+            {
+                SetValue(ref _taskItemList, value);
+                OnPropertyChanged(nameof(TaskItemList));
+                ItemListDerivedPropertyChanged();
+
+            }
+        }
+
+
+        #endregion Properties and Variables
+
+        #region Constructors
+
+        public ChecklistListPageViewModel() : base()
+        {
+            _checklistService = App.Container.Resolve<IChecklistService>();
+        }
+
+        #endregion Constructors
+
+        #region Methods
+
+        #region Initialization       
+
+        /// <summary>
+        /// Retrieves the Checklist for the list page
+        /// </summary>
+        /// <param name="skipCount">Paging information that isn't currently used.</param>
+        /// <param name="takeCount">Paging information that isn't currently used.</param>
+        /// <returns>An IENumerable of the data items to be added to this page's list</returns>
+        protected async override Task<IEnumerable<ChecklistModel>> GetListItems(int skipCount, int takeCount)
+        {
+            IEnumerable<ChecklistModel> results = await _checklistService.GetChecklistList();
+            return results;
+        }
+
+        protected async Task<IEnumerable<ChecklistModel>> GetListItems()
+        {
+            IEnumerable<ChecklistModel> results = await _checklistService.GetChecklistList();
+            return results;
+        }
+
+
+        public async override Task<bool> DeleteItem(ChecklistModel deletedItem)
+        {
+            var success = await _checklistService.DeleteChecklist(SelectedItem);
+            return success;
+        }
+
+        #endregion Initialization
+
+        /// <summary>
+        /// Gets the tasks associated with the currently selected checklist.
+        /// </summary>
+        /// <returns>Task</returns>
+        public async Task<IEnumerable<ChecklistTaskModel>> GetChecklistTasks()
+        {
+            IEnumerable<ChecklistTaskModel> results = await _checklistService.GetChecklistTaskList(SelectedChecklist.id);
+            return results;
+        }
+
+        public async Task LoadTaskList()
+        {
+            try
+            {
+                // Make sure the selected checklist is set.
+                // This is important because the selected checklist gets reset to null when the page switches context.
+                if (SelectedChecklist == null)
+                {
+                    SelectedChecklist = ItemList[0];    
+                
+                }
+                // retrieve the tasks belonging to the selected checklist.
+                IEnumerable<ChecklistTaskModel> results = await _checklistService.GetChecklistTaskList(SelectedChecklist.id);
+
+                // set the task view list.
+                TaskItemList = new ObservableCollection<ChecklistTaskModel>(results);
+
+            }
+            catch (Exception)
+            {
+
+            }
+
+
+        }
+
+        public async Task HandleCategorySelectionChanged(ChecklistTaskModel task)
+        {
+            try
+            {
+                var result = await _checklistService.UpdateChecklistTask(task);
+            }
+            catch (Exception ex)
+            {
+                ErrLog.Log(ex);
+            }
+        }
+
+        #endregion Methods
+    }
+}

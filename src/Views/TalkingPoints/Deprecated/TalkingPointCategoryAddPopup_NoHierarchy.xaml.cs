@@ -1,0 +1,33 @@
+using Jetty_Mobile.Helpers.Enums;
+using Jetty_Mobile.Models.Common;
+
+namespace Jetty_Mobile.Views.TalkingPoints;
+
+public partial class TalkingPointCategoryAddPopup_NoHierarchy : JettyPopupPage
+{
+    public TalkingPointCategoryAddPopup_NoHierarchy()
+    {
+        InitializeComponent();
+    }
+
+    TaskCompletionSource<PopupTextBoxResult> _tcs = new TaskCompletionSource<PopupTextBoxResult>();
+
+    protected virtual void OnCancelButtonClicked(object sender, EventArgs args)
+    {
+        PopupTextBoxResult result = new PopupTextBoxResult { Text = string.Empty, UserSelectionResult = SaveDataResponse.Cancel };
+        _tcs.SetResult(result);
+        CloseMe();
+    }
+
+    protected virtual void OnOkButtonClicked(object sender, EventArgs args)
+    {
+        PopupTextBoxResult result = new PopupTextBoxResult { Text = CategoryText.Text, UserSelectionResult = SaveDataResponse.Yes };
+        _tcs.SetResult(result);
+        CloseMe();
+    }
+
+    public Task<PopupTextBoxResult> GetResponse()
+    {
+        return _tcs.Task;
+    }
+}
