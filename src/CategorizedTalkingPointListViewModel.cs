@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using Jetty_Mobile.Models.Common;
 using Jetty_Mobile.Models.TalkingPoints;
 using Jetty_Mobile.Services.TalkingPoints;
-using Jetty_Mobile.Services.Common;
 
 using Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.Helpers.Constants;

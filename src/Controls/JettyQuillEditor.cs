@@ -843,9 +843,9 @@ public partial class JettyQuillEditor : ContentView
                     break;
                 case "PASTE_SPECIAL":
                     {
-                        if (DataTransfer.Clipboard.Default.HasText)
+                        if (Clipboard.Default.HasText)
                         {
-                            var rawContent = await DataTransfer.Clipboard.Default.GetTextAsync();
+                            var rawContent = await Clipboard.Default.GetTextAsync();
                             await AppendHtml(rawContent);
                         }
                     }

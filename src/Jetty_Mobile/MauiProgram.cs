@@ -2,6 +2,8 @@ using CommunityToolkit.Maui;
 using Telerik.Maui.Controls;
 using Telerik.Maui.Controls.Compatibility;
 using Microsoft.Maui.Graphics.Platform;
+using Microsoft.Maui.Controls.Compatibility.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Mopups.Hosting;
 using Jetty_Mobile.Resources.Controls;
 using CommunityToolkit.Maui.Core;

@@ -1,6 +1,5 @@
 using Autofac;
 
-using Jetty_Mobile.Models.ModelInterfaces;
 using Jetty_Mobile.Services.HttpRequestor;
 
 

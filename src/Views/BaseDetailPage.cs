@@ -10,7 +10,6 @@ using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Models;
 using Jetty_Mobile.Helpers;
 using Jetty_Mobile.Helpers.ErrorLog;
-using Jetty_Mobile.Autofac;
 using Jetty_Mobile.Helpers.Enums;
 using Jetty_Mobile.Resources.Localization;
 using Jetty_Mobile.Helpers.Settings;

@@ -5,7 +5,6 @@ using Telerik.Maui.Controls.Compatibility.DataControls.ListView;
 using CommunityToolkit.Maui.Views;
 using Jetty_Mobile.ViewModels;
 using Jetty_Mobile.Resources.Controls;
-using Jetty_Mobile.Resources.Cells;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
 using Jetty_Mobile.Models;
 using Jetty_Mobile.Helpers.Constants;

@@ -14,7 +14,7 @@ where TDBItem : BaseDBEntity, new()
 
     public BaseDBTable()
     {
-        _tableName = _dbItem.GetAttributeValue((TableAttribute att) => att.Name);
+        _tableName = _dbItem.GetAttributeValue<string, TableAttribute>();
     }
 
     #endregion Constructors
@@ -164,8 +164,8 @@ where TDBItem : BaseDBEntity, new()
             }
             else
             {
-                object[] sqlParams = { orderByClause };
-                string sqlCmd = "SELECT * FROM " + _tableName + " ORDER BY ?";
+                object[] sqlParams = Array.Empty<object>();
+                string sqlCmd = "SELECT * FROM " + _tableName + " ORDER BY " + orderByClause;
                 _dbItemList = _db.Query<TDBItem>(sqlCmd, sqlParams);
             }
         }

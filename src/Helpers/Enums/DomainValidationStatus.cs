@@ -7,5 +7,6 @@ public enum DomainValidationStatus
     Invalid,
     NotJetty,
     Duplicate,
-    SystemError
+    SystemError,
+    ServerUnreachable
 }

@@ -7,3 +7,10 @@ public enum JettyEventResults
     Canceled = 2,
     Failed = 3,
 }
+
+public class JettyEventArgs : EventArgs
+{
+    public JettyEventResults EventResults { get; set; } = JettyEventResults.Unknown;
+    public string Message { get; set; }
+    public int Id { get; set; }
+}

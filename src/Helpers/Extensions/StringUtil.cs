@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace Jetty_Mobile.Helpers.Utility
 {
-    public class StringUtil
+    public static class StringUtil
     {
         public static string BulletForLevel(int level)
         {
@@ -121,14 +121,14 @@ namespace Jetty_Mobile.Helpers.Utility
             return newText;
         }
 
-        public static string ValueOrDefault(string text, string defaultText = "",
+        public static string ValueOrDefault(this string text, string defaultValue = "",
             StringCaseConversion conversion = StringCaseConversion.None, int maxLength = 0,
             bool stripFormatting = false, bool stripHTML = false)
         {
             string newText = "";
             
             if (string.IsNullOrEmpty(text))
-                return defaultText;
+                return defaultValue;
 
             switch (conversion)
             {

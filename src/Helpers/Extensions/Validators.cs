@@ -13,7 +13,7 @@ namespace Jetty_Mobile.Helpers.Utility
         /// </summary>
         /// <param name="email">The email address to validate</param>
         /// <returns>Returns true is valid, false if invalid format</returns>
-        public static bool IsValidEmail(string email)
+        public static bool IsValidEmail(this string email)
         {
             if (string.IsNullOrWhiteSpace(email))
                 return false;
@@ -56,7 +56,7 @@ namespace Jetty_Mobile.Helpers.Utility
             }
         }
 
-        public static bool IsValidPhoneNumber(string phoneNumber)
+        public static bool IsValidPhoneNumber(this string phoneNumber)
         {
             if (string.IsNullOrWhiteSpace(phoneNumber))
                 return false;

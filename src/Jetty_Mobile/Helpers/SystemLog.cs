@@ -1,9 +1,8 @@
 using System.Runtime.CompilerServices;
 using Jetty_Mobile.DeviceDB.DBAdmin.Entities;
-using Jetty_Mobile.DeviceDB.LocalTables;
+using static Jetty_Mobile.DeviceDB.LocalTables;
 using Jetty_Mobile.Helpers.Enums;
 using Jetty_Mobile.Helpers.Enums.DeviceDB;
-using Jetty_Mobile.Helpers.Logging.Impls;
 
 namespace Jetty_Mobile.Helpers;
 

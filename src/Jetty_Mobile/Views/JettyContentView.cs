@@ -8,6 +8,7 @@ using Jetty_Mobile.Resources.Controls;
 using Jetty_Mobile.Views.Common;
 using Mopups.Pages;
 using Mopups.Services;
+using Microsoft.Maui.Platform;
 
 namespace Jetty_Mobile.Views
 {

@@ -1,5 +1,6 @@
 using Jetty_Mobile.Helpers.AppMessaging;
 using Mopups.Services;
+using Microsoft.Maui.Platform;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Enums;
@@ -289,7 +290,7 @@ namespace Jetty_Mobile.Views
         /// <summary>
         ///     A convenience/helper method that awaits the `ShowPleaseWait` method.
         /// </summary>
-        protected async Task ShowPleaseWait(string task, string message = null)
+        protected async Task ShowPleaseWait(string task = "", string message = null)
         {
             await WaitNotificationManager.ShowPleaseWait(task, message);
         }
@@ -297,7 +298,7 @@ namespace Jetty_Mobile.Views
         /// <summary>
         ///     A convenience/helper method that awaits the `HidePleaseWait` method.
         /// </summary>
-        protected async Task HidePleaseWait(string task)
+        protected async Task HidePleaseWait(string task = "")
         {
             await WaitNotificationManager.HidePleaseWait(task);
         }

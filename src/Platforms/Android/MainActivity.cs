@@ -42,8 +42,8 @@ namespace Jetty_Mobile
             }
 
             base.OnCreate(savedInstanceState);
-            this.Window.SetStatusBarColor(Constants.AppColors.SplashBackground.ToAndroid());
-            this.Window.SetNavigationBarColor(Constants.AppColors.SplashBackground.ToAndroid());
+            this.Window.SetStatusBarColor(Helpers.Constants.AppColors.SplashBackground.ToAndroid());
+            this.Window.SetNavigationBarColor(Helpers.Constants.AppColors.SplashBackground.ToAndroid());
             _messenger.Register<SetAndroidNavigationBackgroundCommand>(this, (r, c) =>
             {
                 this.Window.SetNavigationBarColor(c.NewColor.ToAndroid());

@@ -2,10 +2,7 @@ using Jetty_Mobile.Helpers;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Helpers.Utility;
-using Jetty_Mobile.Models.Chat;
 using Jetty_Mobile.Models.Checklists;
-using Jetty_Mobile.Pages;
-using Microsoft.Extensions.Options;
 using System.Collections.Generic;
 using System.Text.Encodings.Web;
 

@@ -4,7 +4,6 @@ using Jetty_Mobile.DeviceDB.DBEntities;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Models.Login;
-using Jetty_Mobile.Helpers.Cache;
 using Jetty_Mobile.Helpers.Enums;
 using Newtonsoft.Json;
 

@@ -29,7 +29,7 @@ namespace Jetty_Mobile.Services.NewsFeed
             };
 
             NewsfeedMediaType[] mediaTypes = Enum.GetValues<NewsfeedMediaType>();
-            int twitterType = (int)NewsfeedMediaType.twitter;//Twitter not supported at this time
+            int twitterType = (int)NewsfeedMediaType.Twitter;//Twitter not supported at this time
 
             foreach (var x in mediaTypes)
             {

@@ -92,9 +92,9 @@ namespace Jetty_Mobile.Services.Notes
                 else if (AddIfNotFound)
                 {
                     retNote = new NoteModel(
-                        label: AppSettings.UserNotesTitle , 
-                        note: "", 
-                        isPublished: JettyItemStatus.publish);
+                        title: AppSettings.UserNotesTitle , 
+                        contents: "", 
+                        status: JettyItemStatus.publish);
                     int newID = await CreateNote(retNote);
                     retNote.id = newID;
 

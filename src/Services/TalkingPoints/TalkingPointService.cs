@@ -1,4 +1,4 @@
-using Jetty_Mobile.DeviceDB.LocalTables;
+using Jetty_Mobile.DeviceDB;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Enums;
 using Jetty_Mobile.Helpers.ErrorLog;
@@ -143,7 +143,7 @@ namespace Jetty_Mobile.Services.TalkingPoints
                 var url = ServiceEndpointUrls.GetTalkingPointList.SetParam("per_page", take)
                                                                    .SetParam("page", pageNumber)
                                                                    .SetNotEmptyParam("search", searchValue)
-                                                                   .SetGreaterThanParam("category", categoryID)
+                                                                   .SetGreaterThanParam("category", categoryID, CategoryModel.NoCategoryID)
                                                                    .GetURL();
 
                 list = await _httpRequester.GetAsync<List<TalkingPointModel>>(url);
@@ -241,7 +241,7 @@ namespace Jetty_Mobile.Services.TalkingPoints
             List<TalkingPointParentModel> list = new();
             try
             {
-                var sqlList = LocalTables.TalkingPointParents.GetList(searchValue: "");
+                var sqlList = LocalTables.TalkingPointParents.GetList();
                 foreach (var item in sqlList)
                 {
                     list.Add(new TalkingPointParentModel() { id = item.TalkingPointID,

@@ -8,8 +8,7 @@ using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Helpers.Enums;
 using System.Net.Http;
 using Jetty_Mobile.Helpers.Utility;
-using Jetty_Mobile.DeviceDB.LocalTables;
-using Jetty_Mobile.GlobalData;
+using static Jetty_Mobile.DeviceDB.LocalTables;
 
 namespace Jetty_Mobile.Services.Templates
 {

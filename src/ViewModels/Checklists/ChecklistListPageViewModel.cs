@@ -15,7 +15,7 @@ namespace Jetty_Mobile.ViewModels.Checklists
 
         private IChecklistService _checklistService;
 
-        private ChecklistModel _selectedChecklist = new ChecklistModel();
+        private ChecklistModel _selectedChecklist = null;
         public ChecklistModel SelectedChecklist
         {
             get => _selectedChecklist;

@@ -1,13 +1,11 @@
 using System.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using Jetty_Mobile.Messages;
 using Jetty_Mobile.Models.Notes;
 using Jetty_Mobile.Services.Notes;
 using Jetty_Mobile.Resources.Localization;
 using Autofac;
 using Jetty_Mobile.Models.Common;
 using System.Reflection.Emit;
-using Jetty_Mobile.Services.Settings;
 
 namespace Jetty_Mobile.ViewModels.Notes
 {

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using Jetty_Mobile.Models.PlansAndGuides;
 using Jetty_Mobile.Resources.Localization;
 using Autofac;
-using Jetty_Mobile.Messages;
 
 namespace Jetty_Mobile.ViewModels.PlansAndGuides
 {

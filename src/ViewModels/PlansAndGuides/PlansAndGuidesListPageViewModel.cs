@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Messaging;
-using Jetty_Mobile.Messages;
 using Jetty_Mobile.Models.PlansAndGuides;
 using Jetty_Mobile.Services.PlansAndGuides;
 using Autofac;

@@ -10,7 +10,6 @@ using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Services.Posts;
 using Jetty_Mobile.Services.Tags;
 using Jetty_Mobile.Resources.Localization;
-using Jetty_Mobile.Messages;
 using Jetty_Mobile.Models.Tags;
 
 namespace Jetty_Mobile.ViewModels.Posts
@@ -245,15 +244,7 @@ namespace Jetty_Mobile.ViewModels.Posts
                 {
                     int newID = await _postService.CreatePost(EditItem);
 
-                    if(newID == -1)
-                    {
-                        EditItem.id = newID;
-
-                        ApplyDataChanges();
-
-                        msg = AppStrings.SaveData_Ok;
-                    }
-                    else if (newID == 0)
+                    if (newID <= 0)
                     {
                         msg = AppStrings.SaveData_DefaultEntryErrorsMessage;
                     }
@@ -434,7 +425,7 @@ namespace Jetty_Mobile.ViewModels.Posts
             {
                 TagModel? tag = null;
 
-                if (SavedItem.tagDisplay == null)
+                if (SavedItem.fullTagList != null)
                 {
                     // Find the existing Tag in the underlying taxonomy
                     tag = SavedItem.fullTagList.Where(x => x.name.Trim() == TagEntryText.Trim()).FirstOrDefault();
@@ -451,7 +442,7 @@ namespace Jetty_Mobile.ViewModels.Posts
                         EditItem.tags = new List<int>();
                     }
 
-                    if(EditItem.tagDisplay == null)
+                    if(EditItem.fullTagList == null)
                     {
                         EditItem.fullTagList = new List<TagModel>();
                     }

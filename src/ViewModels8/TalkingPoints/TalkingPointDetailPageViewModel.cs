@@ -4,7 +4,6 @@ using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.Models.Common;
 using Jetty_Mobile.Models.TalkingPoints;
-using Jetty_Mobile.Processor.Common;
 using Jetty_Mobile.Resources.Localization;
 using Jetty_Mobile.Services.TalkingPoints;
 using System;

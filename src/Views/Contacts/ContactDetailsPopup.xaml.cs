@@ -3,7 +3,6 @@ using Jetty_Mobile.Models.Users;
 using Jetty_Mobile.Resources.Controls;
 using Jetty_Mobile.Resources.Localization;
 using Jetty_Mobile.ViewModels.Contacts;
-using Jetty_Mobile.Views.Base;
 
 namespace Jetty_Mobile.Views.Contacts;
 

@@ -3,7 +3,6 @@ using Jetty_Mobile.Helpers.Settings;
 using Jetty_Mobile.Models.MyAccount;
 using Jetty_Mobile.Resources.Localization;
 using Jetty_Mobile.ViewModels.MyAccount;
-using Jetty_Mobile.Web_Services.API;
 
 namespace Jetty_Mobile.Views.MyAccount
 {

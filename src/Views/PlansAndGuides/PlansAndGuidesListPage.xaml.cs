@@ -1,6 +1,5 @@
 using Jetty_Mobile.Helpers;
 using Jetty_Mobile.Helpers.ErrorLog;
-using Jetty_Mobile.Helpers.Json;
 using Jetty_Mobile.Models;
 using Jetty_Mobile.Models.PlansAndGuides;
 using Jetty_Mobile.Resources.Controls;
@@ -8,6 +7,7 @@ using Jetty_Mobile.ViewModels;
 using Jetty_Mobile.ViewModels.PlansAndGuides;
 using Telerik.Maui.Controls;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Layouts;
 
 namespace Jetty_Mobile.Views.PlansAndGuides;
 

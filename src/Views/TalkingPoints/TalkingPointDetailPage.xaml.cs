@@ -87,7 +87,8 @@ public partial class TalkingPointDetailPage : JettyRichTextPage<TalkingPointMode
                 MaximumHeightRequest = 32,
                 MaximumWidthRequest = 32,
                 Aspect = Microsoft.Maui.Aspect.Center,
-                AutomationId = newCategory.id.ToString()
+                AutomationId = newCategory.id.ToString(),
+                BindingContext = newCategory
             };
 
             newDelButton.Clicked += OnCategoryDeleteClicked;

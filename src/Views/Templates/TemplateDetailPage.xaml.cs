@@ -1,9 +1,6 @@
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
-using Jetty_Mobile.Helpers.DependencyResolvers;
 using Jetty_Mobile.Models.Templates;
-using Jetty_Mobile.Resources.Converters;
 using Jetty_Mobile.ViewModels.Templates;
-using Mopups.EventArgs;
 using static Jetty_Mobile.Helpers.ErrorLog.ErrLog;
 
 namespace Jetty_Mobile.Views.Templates;

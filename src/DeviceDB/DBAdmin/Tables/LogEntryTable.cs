@@ -14,7 +14,7 @@ public class LogEntryTable : BaseDBTable<LogEntry>
     #region Public Methods
 
     public override IEnumerable<LogEntry> GetList(
-        string orderByClause = "LogTimestamp")
+        string orderByClause = "LogDateTimeSeconds")
     {
         return base.GetList(orderByClause);
     }
@@ -45,7 +45,7 @@ public class LogEntryTable : BaseDBTable<LogEntry>
         {
             try
             {
-                string query = $"DELETE FROM {_tableName} WHERE ID IN (SELECT ID FROM {_tableName} WHERE LogLevel = ? LIMIT ?)";
+                string query = $"DELETE FROM {_tableName} WHERE ID IN (SELECT ID FROM {_tableName} WHERE LogLevelID = ? LIMIT ?)";
                 _db.Execute(query, (int)logLevel, deleteCount);
             }
             catch (Exception ex)
@@ -61,7 +61,7 @@ public class LogEntryTable : BaseDBTable<LogEntry>
         
         try
         {
-            string query = $"SELECT COUNT(*) FROM {_tableName} WHERE LogLevel = ?";
+            string query = $"SELECT COUNT(*) FROM {_tableName} WHERE LogLevelID = ?";
             count = _db.ExecuteScalar<long>(query, (int)logLevel);
         }
         catch (Exception ex)

@@ -62,18 +62,18 @@ public partial class MauiUserSelectPopup : JettyPopupPage
     #region event handlers
     protected virtual async void OnAutoSearch(object sender, EventArgs args)
     {
-        await _viewModel.LoadListItems(autoSearch: true);
+        await _viewModel.LoadListItems(true);
     }
 
     private async void OnRefreshList(object sender, EventArgs e)
     {
-        await _viewModel.LoadListItems(autoSearch: true);
+        await _viewModel.LoadListItems(true);
         _viewModel.IsListRefreshing = false;
     }
 
     protected virtual async void OnLoadMoreItem(object sender, EventArgs e)
     {
-        await _viewModel.LoadListItems(autoSearch: false);
+        await _viewModel.LoadListItems(false);
     }
 
     private void OnItemSelected(object sender, SelectedItemChangedEventArgs e)

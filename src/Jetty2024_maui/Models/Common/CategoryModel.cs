@@ -7,7 +7,6 @@ using DB = Jetty_Mobile.DeviceDB.DBEntities;
 
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Utility;
-using Jetty_Mobile.Helpers.Utility.Validation;
 using Newtonsoft.Json;
 
 namespace Jetty_Mobile.Models.Common

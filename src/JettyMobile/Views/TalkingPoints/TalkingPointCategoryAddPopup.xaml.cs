@@ -2,17 +2,11 @@ using Jetty_Mobile.Helpers.AppMessaging;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Enums;
 using Jetty_Mobile.Helpers.Extensions;
-using Jetty_Mobile.Helpers.Services.Common;
-using Jetty_Mobile.Models.API.Request.Sales;
 using Jetty_Mobile.Models.Common;
-using Jetty_Mobile.Models.Lists.TalkingPoints;
 using Jetty_Mobile.Resources.Localization;
-using Jetty_Mobile.ViewModels.Common;
 using Jetty_Mobile.ViewModels.TalkingPoints;
 using Microsoft.Maui.Layouts;
 using Mopups.Interfaces;
-using Mopups.PreBaked.PageModels;
-using Mopups.PreBaked.PageModels.CommunityToolkit;
 using System.Threading.Tasks;
 
 namespace Jetty_Mobile.Views.TalkingPoints;

@@ -3,7 +3,7 @@ namespace Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.Helpers.Extensions;
 using Jetty_Mobile.Helpers.Enums;
 
-public class DateTimeUtils
+public static class DateTimeUtils
 {
     public static DateTime ValueOrDefault(DateTime? value, DateTime? defaultValue = null)
     {
@@ -30,7 +30,7 @@ public class DateTimeUtils
         return FormatDateTimeAsTimeElapsed(localValue);
     }
 
-    public static string FormatDateTimeAsTimeElapsed(DateTime value)
+    public static string FormatDateTimeAsTimeElapsed(this DateTime value)
     {
         try
         {
@@ -51,7 +51,7 @@ public class DateTimeUtils
         return FormatDateTime(localValue);
     }
 
-    public static string FormatDateTime(DateTime value)
+    public static string FormatDateTime(this DateTime value)
     {
         try
         {

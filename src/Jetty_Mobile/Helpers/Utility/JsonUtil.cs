@@ -4,7 +4,7 @@ namespace Jetty_Mobile.Helpers.Utility;
 
 public static class JsonUtil
 {
-    public static T Clone<T>(T source, Formatting formatting = Newtonsoft.Json.Formatting.Indented, JsonSerializerSettings jsonSettings = default) where T : class, new()
+    public static T Clone<T>(this T source, Formatting formatting = Newtonsoft.Json.Formatting.Indented, JsonSerializerSettings jsonSettings = default) where T : class, new()
     {
         var settings = jsonSettings ?? new JsonSerializerSettings
         {

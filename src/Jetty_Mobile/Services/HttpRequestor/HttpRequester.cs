@@ -50,7 +50,7 @@ namespace Jetty_Mobile.Services.HttpRequestor
             {
                 var dataStr = $"{JsonConvert.SerializeObject(data)}";
 
-                _request.Content = new StringContent(dataStr, System.Text.Encoding.UTF8, "application/json");
+                _request.Content = data as HttpContent ?? new StringContent(dataStr, System.Text.Encoding.UTF8, "application/json");
             }
         }
 

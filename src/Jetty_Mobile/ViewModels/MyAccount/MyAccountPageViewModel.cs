@@ -1,11 +1,8 @@
 using Autofac;
 using Jetty_Mobile.DeviceDB;
-using Jetty_Mobile.DeviceDB.Notification;
-using Jetty_Mobile.DeviceDB.Notification.Messages;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Enums;
 using Jetty_Mobile.Helpers.ErrorLog;
-using Jetty_Mobile.Helpers.FileHelpers;
 using Jetty_Mobile.Helpers.Settings;
 using Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.Models.MyAccount;
@@ -26,8 +23,8 @@ namespace Jetty_Mobile.ViewModels.MyAccount
         private bool _autoSaveChanges = AppSettings.AutoSaveChanges;
         public bool IsAutoSaveVisible
         {
-            get => _autoSaveChanges;
-            set => SetValue(ref _autoSaveChanges, value);
+            get => _isAutoSaveVisible;
+            set => SetValue(ref _isAutoSaveVisible, value);
         }
 
         public Color AutoSaveTextColor { get => AutoSaveChanges ? AppColors.AppText : AppColors.LabelText; }

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
-using Jetty_Mobile.Resources.Standard;
 
 namespace Jetty_Mobile.Views.Common;
 

@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Core;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
 using Jetty_Mobile.ViewModels.Templates;
-using static Jetty_Mobile.Helpers.Utilities.Common;
 using Jetty_Mobile.Models.Templates;
 
 namespace Jetty_Mobile.Views.Templates;

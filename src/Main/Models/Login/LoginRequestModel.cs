@@ -1,4 +1,3 @@
-using Jetty_Mobile.DataProviders.Settings;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Settings;
 

@@ -1,6 +1,5 @@
 using Jetty_Mobile.Helpers;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
-using Jetty_Mobile.Models.Sync;
 using Jetty_Mobile.Models.TalkingPoints;
 using Jetty_Mobile.Resources.Controls;
 using Jetty_Mobile.ViewModels.TalkingPoints;

@@ -214,7 +214,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
         /// <summary>
         /// This method synchronously executes an SQL query based upon the provided query and arguments.
         /// </summary>
-        public int Execute(string query, object[] args)
+        public int Execute(string query, params object[] args)
         {
             lock (_locker)
             {
@@ -225,7 +225,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
         /// <summary>
         /// This method synchronously executes an SQL query based upon the provided query and arguments.  This method returns an object.
         /// </summary>
-        public TDBItem? ExecuteScalar<TDBItem>(string query, object[] args)
+        public TDBItem? ExecuteScalar<TDBItem>(string query, params object[] args)
         {
             lock (_locker)
             {

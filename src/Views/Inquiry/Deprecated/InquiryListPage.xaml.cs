@@ -83,7 +83,7 @@ public partial class InquiryListPage : BaseListPage<InquiryModel, InquiryListPag
 
     private void OnTabChanged(object sender, EventArgs e)
     {
-        _viewModel.ChangeSelectedTab(inquiryTabView.SelectedIndex);
+        _viewModel.ChangeSelectedTab(((JettyTabView)sender).SelectedIndex);
     }
 
     #endregion

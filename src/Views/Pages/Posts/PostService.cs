@@ -1,6 +1,6 @@
 using Autofac;
 using Jetty_Mobile.DeviceDB.DBEntities;
-using Jetty_Mobile.DeviceDB.LocalTables;
+using static Jetty_Mobile.DeviceDB.LocalTables;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Helpers.Utility;

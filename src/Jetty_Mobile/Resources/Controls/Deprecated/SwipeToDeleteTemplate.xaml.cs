@@ -3,7 +3,7 @@ using Microsoft.Maui.Controls.Xaml;
 namespace Jetty_Mobile.Resources.Controls;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class SwipeToDeleteTemplate
+public partial class SwipeToDeleteTemplate : DataTemplate
 {
     private DeleteTappedHandler _deleteTappedAction;
 

@@ -5,14 +5,12 @@ using Mopups.Services;
 
 using Resources.Localization;
 
-using ViewModels.Common;
 using ViewModels.TalkingPoints;
 using Views.Common;
 using Models.Common;
 using Models.TalkingPoints;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
-using Jetty_Mobile.Resources.Popups;
 
 
 

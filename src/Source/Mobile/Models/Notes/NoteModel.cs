@@ -21,7 +21,7 @@ namespace Jetty_Mobile.Models.Notes
         /// <summary>
         /// Gets or sets the Note ID (passed in from the API)
         /// </summary>
-        public int? id { get; set; } = 0;
+        public new int? id { get => base.id; set => base.id = value ?? 0; }
 
 
         /// <summary>

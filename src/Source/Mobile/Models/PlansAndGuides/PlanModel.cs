@@ -1,7 +1,5 @@
-using Jetty_Mobile.Controls;
 using Jetty_Mobile.Helpers.Enums;
 using Jetty_Mobile.Helpers.Utility;
-using Jetty_Mobile.Models.Recipients;
 using Microsoft.Maui.Controls;
 using System;
 using Color = Microsoft.Maui.Graphics.Color;

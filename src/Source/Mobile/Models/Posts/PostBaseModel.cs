@@ -26,7 +26,7 @@ namespace Jetty_Mobile.Models.Posts
         /// <summary>
         /// Gets or sets the Post ID (passed in from the API)
         /// </summary>
-        public int? id { get; set; } = 0;
+        public new int? id { get => base.id; set => base.id = value ?? 0; }
 
         /// <summary>
         /// Gets whether or not this is a new post (Id = 0)

@@ -10,7 +10,7 @@ namespace Jetty_Mobile.Models.Posts
         /// <summary>
         /// Gets or sets the Internal Approval status record Id
         /// </summary>
-        public int? id { get; set; } = 0;
+        public new int? id { get => base.id; set => base.id = value ?? 0; }
 
 
         /// <summary>

@@ -1,16 +1,11 @@
 using CommunityToolkit.Maui;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
-using Jetty_Mobile.Helpers.AppSettings;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Enums;
-using Jetty_Mobile.Helpers.Exceptions;
 using Jetty_Mobile.Models.Common;
 using Jetty_Mobile.Resources.Controls;
-using Jetty_Mobile.Resources.Images;
 using Jetty_Mobile.Resources.Localization;
-using Jetty_Mobile.ViewModels.Interface;
 using Jetty_Mobile.ViewModels.TalkingPoints;
-using Jetty_Mobile.Views.Users.ProfilePages;
 using Telerik.Maui.Controls.Compatibility;
 using Telerik.Maui.Controls.Compatibility.DataControls.ListView;
 

@@ -6,7 +6,6 @@ using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
 using Jetty_Mobile.Services;
 using Microsoft.Maui.Controls;
 using Jetty_Mobile.Helpers.Constants;
-using Jetty_Mobile.Services.AppNavigation;
 using Jetty_Mobile.Resources.Controls;
 namespace Jetty_Mobile.Views.Inquiry;
 public partial class InquiryActivityItemTemplate: global::Microsoft.Maui.Controls.DataTemplate

@@ -1,7 +1,6 @@
 using Autofac;
 using Autofac.Core;
 using CommunityToolkit.Maui.Markup;
-using Jetty_Mobile.Views.Media;
 
 namespace Jetty_Mobile.Helpers.Constants
 {

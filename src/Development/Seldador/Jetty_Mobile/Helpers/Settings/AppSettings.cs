@@ -1,5 +1,5 @@
 using Autofac;
-using Jetty_Mobile.DeviceDB.LocalTables;
+using static Jetty_Mobile.DeviceDB.LocalTables;
 using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Models.Login;
 using Jetty_Mobile.Services.Users;

@@ -276,9 +276,9 @@ public partial class MauiTemplateSubListPage : JettyContentPage
   /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
   private async void OnItemDelete(object sender, EventArgs e)
   {
-    string confirmDelete = String.Format(Resources.Localization.AppStrings.ConfirmDelete, _viewModel.SelectedItemName);
-    bool okToDelete = await DisplayMessagePopup(Resources.Localization.AppStrings.PleaseConfirm, confirmDelete, 
-      Resources.Localization.AppStrings.Button_Yes, Resources.Localization.AppStrings.Button_No);
+    string confirmDelete = String.Format(Jetty_Mobile.Resources.Localization.AppStrings.ConfirmDelete, _viewModel.SelectedItemName);
+    bool okToDelete = await DisplayMessagePopup(Jetty_Mobile.Resources.Localization.AppStrings.PleaseConfirm, confirmDelete, 
+      Jetty_Mobile.Resources.Localization.AppStrings.Button_Yes, Jetty_Mobile.Resources.Localization.AppStrings.Button_No);
 
     if (okToDelete == true)
     {
@@ -305,10 +305,10 @@ public partial class MauiTemplateSubListPage : JettyContentPage
     if (!success)
     {
       var details = HttpUtil.GetLastErrorDetails();
-      string msg = string.Format(Resources.Localization.AppStrings.ErrorDeletingItem, _viewModel.SelectedItemName);
-      await App.DisplayAlert(Resources.Localization.AppStrings.Title_DeleteError + " " + details.code,
+      string msg = string.Format(Jetty_Mobile.Resources.Localization.AppStrings.ErrorDeletingItem, _viewModel.SelectedItemName);
+      await App.DisplayAlert(Jetty_Mobile.Resources.Localization.AppStrings.Title_DeleteError + " " + details.code,
         msg + " " + details.message,
-        Resources.Localization.AppStrings.Button_OK);
+        Jetty_Mobile.Resources.Localization.AppStrings.Button_OK);
     }
   }
 

@@ -1,14 +1,12 @@
 using CommunityToolkit.Maui.Core;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
 using Jetty_Mobile.Models.TalkingPoints;
-using Jetty_Mobile.Services.Settings.TalkingPoints;
 using Jetty_Mobile.ViewModels.TalkingPoints;
 using System.Threading.Tasks;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Views;
 using Jetty_Mobile.Resources.Controls;
 using Microsoft.Maui.Graphics;
-using Jetty_Mobile.Models.Placeholders;
 using Microsoft.Maui.Layouts;
 using Jetty_Mobile.Resources.Localization;
 
@@ -48,7 +46,7 @@ namespace Jetty_Mobile.Views.TalkingPoints
 
         protected async Task LoadItemList(bool resetList = true)
         {
-            await _viewModel.LoadItemList(resetList, itemThreshold: 100, itemBuffer: 50);
+            await _viewModel.LoadItemList(resetList, 100, 50);
             await HidePleaseWait("MauiTalkingPointPopup LoadItemList");
             _viewModel.IsListRefreshing = false;
         }

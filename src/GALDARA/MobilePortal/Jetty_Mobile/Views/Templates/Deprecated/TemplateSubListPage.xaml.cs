@@ -7,7 +7,6 @@ using Jetty_Mobile.Models.Templates;
 using Jetty_Mobile.ViewModels.Templates;
 using Jetty_Mobile.Resources.Controls;
 using Jetty_Mobile.Resources.Localization;
-using Jetty_Mobile.Views.Breadcrumbs;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;

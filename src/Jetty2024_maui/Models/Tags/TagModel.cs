@@ -1,0 +1,23 @@
+namespace Jetty_Mobile.Models.Tags
+{
+	public class TagModel : BaseModel
+	{
+		#region Model Properties
+		public string name { get; set; }
+		#endregion
+
+		public TagModel()
+		{
+		}
+
+		public static TagModel BuildSampleTag(string name)
+		{
+			TagModel retVal = new TagModel()
+								{
+									name = name
+								};
+
+			return retVal;
+		}
+	}
+}
