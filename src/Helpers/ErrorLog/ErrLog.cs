@@ -14,8 +14,9 @@ public static class ErrLog
 
     public static void Log(Exception ex, bool isCriticalError = false)
     {
-        StackFrame frame = ex == null ? null : new StackTrace(ex, true).GetFrame(0);
-        Write(isCriticalError, ex?.HResult ?? 0, ex?.ToString(), ex?.TargetSite?.Name, frame?.GetFileName(), frame?.GetFileLineNumber() ?? 0);
+        // The app's own frame nearest to the throw (framework frames have no source file).
+        StackFrame frame = ex == null ? null : new StackTrace(ex, true).GetFrames().FirstOrDefault(f => f.GetFileName() != null);
+        Write(isCriticalError, ex?.HResult ?? 0, ex?.ToString(), frame?.GetMethod()?.Name ?? ex?.TargetSite?.Name, frame?.GetFileName(), frame?.GetFileLineNumber() ?? 0);
     }
 
     public static void Log(Exception ex, string sourceFile, string method, bool isCriticalError = false)
