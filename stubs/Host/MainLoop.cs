@@ -30,8 +30,8 @@ public sealed class MainLoop : SynchronizationContext
     public override SynchronizationContext CreateCopy() => this;
 
     // Runs the action on this loop, then pumps posted work until nothing is queued, no async void
-    // operation is pending and the app stayed quiet for a moment (or the timeout passes).
-    public void Run(Action action, TimeSpan timeout)
+    // operation is pending (or the app waits for the user) and the app stayed quiet for a moment (or the timeout passes).
+    public void Run(Action action, TimeSpan timeout, Func<bool> waitingForUser = null)
     {
         var previous = Current;
         SetSynchronizationContext(this);
@@ -48,6 +48,9 @@ public sealed class MainLoop : SynchronizationContext
                     quietSince = DateTime.UtcNow;
                 }
                 else if (Volatile.Read(ref _pendingOperations) <= 0 && DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(150))
+                    break;
+                // the app awaits the user's answer to an alert or popup: stop once it stayed quiet a while
+                else if (waitingForUser?.Invoke() == true && DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(1500))
                     break;
             }
         }

@@ -18,6 +18,7 @@ public sealed class Phone
 {
     private readonly MainLoop _loop = new();
     private readonly List<string> _deviceActions = new();
+    private readonly List<string> _popupsShown = new();
     public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(30);
 
     // ==============================================================================
@@ -26,6 +27,8 @@ public sealed class Phone
     {
         MainThread.MainContext = _loop;
         Microsoft.Maui.Devices.DeviceRecorder.Recorded += action => _deviceActions.Add(action);
+        MopupService.Instance.Pushed += (_, e) => _popupsShown.Add($"{e.Page.GetType().Name}: "
+            + string.Join(" | ", Walk(e.Page.Content).Select(TextOf).Where(t => !string.IsNullOrWhiteSpace(t))));
         Page firstPage = null;
         _loop.Run(() =>
         {
@@ -53,8 +56,12 @@ public sealed class Phone
         var verb = parts[0].ToLowerInvariant();
         var rest = parts.Length > 1 ? parts[1].Trim() : "";
         string problem = null;
-        _loop.Run(() => problem = Act(verb, rest), Timeout);
-        return problem is null ? Render() : problem + "\n" + Render();
+        _popupsShown.Clear();
+        _loop.Run(() => problem = Act(verb, rest), Timeout, WaitingForUser);
+        // popups that came and went during the command (toasts, please-wait): what they said
+        var gone = _popupsShown.Where(p => !p.StartsWith("PleaseWaitPopup")).Select(p => "popup shown: " + p);
+        var screen = string.Join("\n", new[] { problem, Render() }.Concat(gone).Where(l => l is not null));
+        return screen;
     }
 
     private string Act(string verb, string rest)
@@ -103,6 +110,13 @@ public sealed class Phone
         }
     }
 
+    // The app awaits the user: an alert is open, or a popup that asks (not the please-wait one or a toast) is on top.
+    private static bool WaitingForUser()
+    {
+        var popups = MopupService.Instance.PopupStack;
+        return DeviceDialogs.Current is not null || (popups.Count > 0 && popups[^1].GetType().Name is not ("PleaseWaitPopup" or "ToastPopup"));
+    }
+
     // ==============================================================================
     // What the user sees: the top popup, else the window's page drilled down to the visible page.
     public Page CurrentPage
@@ -129,6 +143,9 @@ public sealed class Phone
         }
     }
 
+    // The app shell's flyout page (side menu), if the window shows one.
+    private static FlyoutPage Flyout => (Application.Current?.Windows.Count > 0 ? Application.Current.Windows[0].Page : null) as FlyoutPage;
+
     public string Render() => Render(CurrentPage);
 
     private string Render(Page page)
@@ -143,6 +160,8 @@ public sealed class Phone
             sb.Append(" (popup)");
         sb.AppendLine();
         var toolbar = page.ToolbarItems.Select(ToolbarLabel).Where(t => t is not null).Select(t => $"[{t}]").ToList();
+        if (Flyout is { IsGestureEnabled: true } && page is not PopupPage)
+            toolbar.Insert(0, "[menu]");
         if (toolbar.Count > 0)
             sb.AppendLine("toolbar: " + string.Join(" ", toolbar));
         if (page is ContentPage contentPage && contentPage.Content is not null)
@@ -246,6 +265,7 @@ public sealed class Phone
             Button button => button.Text,
             InputView input => input.Text,
             TextCell cell => cell.Text,
+            Image or ImageButton => ImageName(element),
             _ => element.GetType().GetProperty("Text")?.GetValue(element) as string,
         };
         if (element is InputView inputView && string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(inputView.Placeholder))
@@ -323,8 +343,16 @@ public sealed class Phone
             ?? all.FirstOrDefault(e => TextOf(e)?.Contains(nameOrText, StringComparison.OrdinalIgnoreCase) == true);
     }
 
+    // An image by its file name without extension (what the user recognises it by).
+    private static string ImageName(object element)
+    {
+        var source = element switch { Image image => image.Source, ImageButton button => button.Source, _ => null };
+        return source is FileImageSource file && !string.IsNullOrEmpty(file.File) ? Path.GetFileNameWithoutExtension(file.File) : null;
+    }
+
     private static string TextOf(object element) => element switch
     {
+        Image or ImageButton => ImageName(element),
         InputView input => string.IsNullOrEmpty(input.Text) ? input.Placeholder : input.Text,
         Label label when label.FormattedText is not null => string.Concat(label.FormattedText.Spans.Select(s => s.Text)),
         _ => element.GetType().GetProperty("Text")?.GetValue(element) as string,
@@ -333,6 +361,11 @@ public sealed class Phone
     private string Tap(string what)
     {
         var page = CurrentPage;
+        if (string.Equals(what, "menu", StringComparison.OrdinalIgnoreCase) && Flyout is { IsGestureEnabled: true } flyout && page is not PopupPage)
+        {
+            flyout.IsPresented = !flyout.IsPresented;
+            return null;
+        }
         var toolbarItem = page?.ToolbarItems.FirstOrDefault(t => string.Equals(ToolbarLabel(t), what, StringComparison.OrdinalIgnoreCase));
         if (toolbarItem is not null)
         {

@@ -4,13 +4,12 @@ namespace Jetty_Mobile.Tests;
 
 // The app starts as the phone starts it: the splash page, then the login page, whose entries take what is typed.
 [Collection("App")]
-public class StartTests
+public class StartTests(AppFixture app)
 {
     [Fact]
     public void AppStartsToTheLoginPage()
     {
-        Environment.SetEnvironmentVariable("JETTY_APP_DATA", Directory.CreateTempSubdirectory("jetty-start").FullName);
-        var phone = new Phone();
+        var phone = app.NewPhone();
         var screen = phone.Start();
         Assert.Contains("== SplashPage", screen);
         Assert.Contains("== LoginPage", screen);
@@ -25,6 +24,7 @@ public class StartTests
 
         screen = phone.Execute("type UsernameEntry jane");
         Assert.Contains("#UsernameEntry \"jane\"", screen);
+        screen = phone.Execute("type PasswordEntry jetty-pass-1");
         Assert.Contains("Button #ContinueButton \"Continue\"", screen);
         phone.Stop();
     }

@@ -43,7 +43,7 @@ namespace Jetty_Mobile.ViewModels.Login
             get { return $"Version: {Microsoft.Maui.ApplicationModel.AppInfo.Current.VersionString}"; }
         }
 
-        public bool CanLogin { get => DomainStatus == DomainValidationStatus.Valid; }
+        public bool CanLogin { get => DomainStatus == DomainValidationStatus.Valid && !string.IsNullOrEmpty(Username) && !string.IsNullOrEmpty(Password); }
         public string Username
         {
             get => _username;

@@ -53,10 +53,7 @@ public class LoginStatusModel
         await AppSettings.LoginSuccessful(this);
     }
 
-    public static LoginStatusModel NotAuthorized
-    {
-        get;
-    } = new LoginStatusModel
+    public static LoginStatusModel NotAuthorized => new LoginStatusModel
     {
         Status = AuthStatus.NotAuthorized,
         Message = AppStrings.NotAuthorized,
