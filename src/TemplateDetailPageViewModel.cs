@@ -77,7 +77,7 @@ namespace Jetty_Mobile.ViewModels.Templates
 
         public override bool IsDataValid()
         {
-            this.DataIsValid = true;
+            this.DataIsValid = !string.IsNullOrEmpty(this.EditItem.title.raw);
             return this.DataIsValid;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the phone: starts the app as Android does (MainApplication -> MauiProgram -> App -> MainActivity -> window),
-// prints the screen as text and acts as the user (show, tap, type, enter, pick, swipe, answer, back).
+// prints the screen as text and acts as the user (show, tap, type, enter, pick, swipe, answer, back, refresh).
 using System.Collections;
 using System.Text;
 using Android.Runtime;
@@ -58,6 +58,7 @@ public sealed class Phone
         string problem = null;
         _popupsShown.Clear();
         _loop.Run(() => problem = Act(verb, rest), Timeout, WaitingForUser);
+        _loop.Run(LoadWebPages, Timeout, WaitingForUser);
         // popups that came and went during the command (toasts, please-wait): what they said
         var gone = _popupsShown.Where(p => !p.StartsWith("PleaseWaitPopup")).Select(p => "popup shown: " + p);
         var screen = string.Join("\n", new[] { problem, Render() }.Concat(gone).Where(l => l is not null));
@@ -75,6 +76,12 @@ public sealed class Phone
             case "type":
                 {
                     var (name, text) = SplitFirst(rest);
+                    if (Find(name) is Element box && Walk(box).OfType<HybridWebView>().FirstOrDefault() is { ScriptResponder: not null } web)
+                    {   // typing into a web editor: its page replaces the body and reports the change
+                        web.ScriptResponder("quill.root.innerHTML = `" + text + "`");
+                        web.SendRawMessageReceived("TEXT_CHANGED");
+                        return null;
+                    }
                     if (Find(name) is not InputView input)
                         return $"! no entry named '{name}'";
                     input.Text = text;
@@ -105,8 +112,33 @@ public sealed class Phone
                 return null;
             case "back":
                 return Back();
+            case "refresh":
+                if (Find(rest) is not ListView pulled)
+                    return $"! no list named '{rest}'";
+                pulled.SendRefreshing();
+                return null;
+            case "hold":
+                if (Find(rest) is not Element held
+                    || Walk(held).Concat(Ancestors(held)).OfType<View>().SelectMany(v => v.Behaviors).OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().FirstOrDefault() is not { } touch)
+                    return $"! '{rest}' can't be pressed and held";
+                touch.SendLongPressCompleted();
+                return null;
             default:
-                return $"! unknown command '{verb}' (show, tap, type, enter, pick, swipe, answer, back, quit)";
+                return $"! unknown command '{verb}' (show, tap, type, enter, pick, swipe, answer, back, refresh, hold, quit)";
+        }
+    }
+
+    // The web page of each newly shown HybridWebView (no script runs here): it keeps the Quill editor's body
+    // (quill.root.innerHTML), posts EDITOR_INITIALIZED, then TEXT_CHANGED as Quill does when the body is first set.
+    private void LoadWebPages()
+    {
+        foreach (var web in Visible().OfType<HybridWebView>().Where(w => w.ScriptResponder is null).ToList())
+        {
+            string body = "";
+            web.ScriptResponder = script => script.StartsWith("quill.root.innerHTML = `") ? body = script[24..^1]
+                : script == "quill.root.innerHTML" ? body : script == "quill.hasFocus()" ? "false" : null;
+            web.SendRawMessageReceived("EDITOR_INITIALIZED");
+            web.SendRawMessageReceived("TEXT_CHANGED");
         }
     }
 
@@ -266,6 +298,7 @@ public sealed class Phone
             InputView input => input.Text,
             TextCell cell => cell.Text,
             Image or ImageButton => ImageName(element),
+            HybridWebView web => web.ScriptResponder?.Invoke("quill.root.innerHTML"),
             _ => element.GetType().GetProperty("Text")?.GetValue(element) as string,
         };
         if (element is InputView inputView && string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(inputView.Placeholder))
@@ -284,6 +317,8 @@ public sealed class Phone
         }
         if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && element is not Layout)
             parts.Add("(tap)");
+        if (element is HybridWebView editorView && EditorButtons(editorView).Any())
+            parts.Add("toolbar: " + string.Join(" ", EditorButtons(editorView).Select(b => $"[{b}]")));
         if (element is SwipeView swipe)
         {
             var items = swipe.LeftItems.Concat(swipe.RightItems).OfType<MenuItem>().Select(i => $"<{i.Text}>").ToList();
@@ -358,6 +393,11 @@ public sealed class Phone
         _ => element.GetType().GetProperty("Text")?.GetValue(element) as string,
     };
 
+    // The toolbar buttons the app showed on a web editor: the last showToolbarButton('<name>', '<state>') per name.
+    private static IEnumerable<string> EditorButtons(HybridWebView web) => web.EvaluatedScripts
+        .Where(s => s.StartsWith("showToolbarButton('")).Select(s => s.Split('\'')).GroupBy(p => p[1])
+        .Where(g => g.Last()[3] == "true").Select(g => g.Key);
+
     private string Tap(string what)
     {
         var page = CurrentPage;
@@ -370,6 +410,13 @@ public sealed class Phone
         if (toolbarItem is not null)
         {
             toolbarItem.SendClicked();
+            return null;
+        }
+        // a button of a web editor's own toolbar that the app showed: the page posts INJECT_<NAME> to the app
+        var editor = Visible().OfType<HybridWebView>().FirstOrDefault(w => EditorButtons(w).Contains(what, StringComparer.OrdinalIgnoreCase));
+        if (editor is not null)
+        {
+            editor.SendRawMessageReceived("INJECT_" + what.Replace(" ", "").ToUpperInvariant());
             return null;
         }
         var target = Find(what);

@@ -25,12 +25,11 @@ public static class MediaMonitorRoutes
             }
         });
 
-        // Not WordPress: served at /api/listen/mentions/ with or without the path base; needs the Notified token header,
-        // not the site's token.
+        // Not WordPress: served at /api/listen/mentions/ with or without the path base; needs the configured Notified token
+        // in its header (none is configured by default: the app's token is empty), not the site's token.
         app.MapPost("/api/listen/mentions", async (HttpContext ctx, JettyStore store) =>
         {
-            if (ctx.Request.Headers[store.NotifiedTokenHeader].ToString() is var token
-                && (token.Length == 0 || token != store.NotifiedToken))
+            if (ctx.Request.Headers[store.NotifiedTokenHeader].ToString() != store.NotifiedToken)
             {
                 return NotifiedError(401, $"Missing or invalid {store.NotifiedTokenHeader} header.");
             }

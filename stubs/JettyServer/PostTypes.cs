@@ -27,7 +27,7 @@ public static class PostTypes
     private static readonly HashSet<string> _statuses = ["publish", "future", "draft", "pending", "private"];
 
     public static PostTypeDef[] All =>
-        [PostRoutes.Definition, TalkingPointRoutes.Definition, TemplateRoutes.Definition, NoteRoutes.Definition, InquiryRoutes.Definition];
+        [PostRoutes.Definition, TalkingPointRoutes.Definition, TemplateRoutes.Definition, NoteRoutes.Definition, InquiryRoutes.Definition, PlansAndGuidesRoutes.Definition];
 
     // ==== Routes
 
@@ -240,7 +240,7 @@ public static class PostTypes
     private static string UniqueSlug(JettyStore store, PostItem item, string slug)
     {
         string candidate = slug;
-        for (int n = 2; store.Posts.Any(p => p != item && p.Type == item.Type && p.Slug == candidate); n++)
+        for (int n = 2; store.Posts.Any(p => p.Id != item.Id && p.Type == item.Type && p.Slug == candidate); n++)
         {
             candidate = $"{slug}-{n}";
         }

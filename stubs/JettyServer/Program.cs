@@ -86,6 +86,7 @@ public static class JettyServerApp
         ChecklistRoutes.Map(jetty);
         NoteRoutes.Map(jetty);
         InquiryRoutes.Map(wp, jetty);
+        PlansAndGuidesRoutes.Map(jetty);
         MediaMonitorRoutes.Map(jetty, app);
 
         return app;

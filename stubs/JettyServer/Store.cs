@@ -163,7 +163,7 @@ public sealed class JettyStore
     public List<ChecklistTask> Tasks { get; } = [];
     public List<Approver> Approvers { get; } = [];
     public JsonObject Statuses { get; private set; } = [];
-    public JsonObject? MediaMonitorSettings { get; private set; }
+    public JsonObject? MediaMonitorSettings { get; set; }
     public List<JsonObject> Mentions { get; } = [];
     public string NotifiedTokenHeader { get; private set; } = "x-api-key";
     public string NotifiedToken { get; private set; } = "";

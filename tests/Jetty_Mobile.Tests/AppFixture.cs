@@ -22,6 +22,9 @@ public sealed class AppFixture : IAsyncLifetime
 
     public string Domain { get; private set; }
 
+    // The server's data, for a test to set up what the app can't create (e.g. a site without media monitoring).
+    public JettyServer.JettyStore Store => (JettyServer.JettyStore)_server.Services.GetService(typeof(JettyServer.JettyStore));
+
     public AppFixture()
     {
         Environment.SetEnvironmentVariable("JETTY_APP_DATA", Directory.CreateTempSubdirectory("jetty-tests").FullName);

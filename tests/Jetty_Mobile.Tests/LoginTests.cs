@@ -123,7 +123,7 @@ public class LoginTests(AppFixture app)
         phone.Execute("tap Continue");
         var screen = phone.Execute("tap menu");
         Assert.Contains("\"Logout\"", screen);
-        Assert.StartsWith("== LoginPage", phone.Execute("pick MenuList 11"));
+        Assert.StartsWith("== LoginPage", phone.Execute("pick MenuList 12"));
 
         phone.Execute("type UsernameEntry jane");
         phone.Execute("type PasswordEntry jetty-pass-1");

@@ -42,7 +42,7 @@ namespace Jetty_Mobile.Services.NewsFeed
             }
             try
             {
-                string url = ServiceEndpointUrls.GetNotifiedMediaList.GetURL();
+                string url = Environment.GetEnvironmentVariable("JETTY_NOTIFIED_URL") ?? ServiceEndpointUrls.GetNotifiedMediaList.GetURL();
 
                 HttpPostHeader notifyHeader = new HttpPostHeader
                 {

@@ -65,7 +65,7 @@ namespace Jetty_Mobile.ViewModels.Checklists
         protected async override Task<IEnumerable<ChecklistModel>> GetListItems(int skipCount, int takeCount)
         {
             IEnumerable<ChecklistModel> results = await _checklistService.GetChecklistList();
-            return results;
+            return results.Where(c => string.IsNullOrEmpty(SearchBarText) || c.name?.Contains(SearchBarText, StringComparison.OrdinalIgnoreCase) == true);
         }
 
         protected async Task<IEnumerable<ChecklistModel>> GetListItems()
@@ -113,7 +113,7 @@ namespace Jetty_Mobile.ViewModels.Checklists
             }
             catch (Exception)
             {
-
+                TaskItemList = new ObservableCollection<ChecklistTaskModel>();   // no checklist (e.g. none matches the search): no tasks
             }
 
 

@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using Jetty_Mobile.Models.PlansAndGuides;
 using Jetty_Mobile.Resources.Localization;
 using Autofac;
+using Jetty_Mobile.Helpers.Utility;
 
 namespace Jetty_Mobile.ViewModels.PlansAndGuides
 {
@@ -28,6 +29,12 @@ namespace Jetty_Mobile.ViewModels.PlansAndGuides
             _planService = App.Container.Resolve<IPlansAndGuidesService>();
         }
         #endregion
+
+        public async Task GetPlanDetail()
+        {
+            SavedItem = await _planService.GetPlanDetail(SavedItem.PlanID!.Value);
+            EditItem = SavedItem.Clone();
+        }
 
         #region SaveData implmentation
 

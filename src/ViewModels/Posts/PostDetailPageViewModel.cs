@@ -47,7 +47,7 @@ namespace Jetty_Mobile.ViewModels.Posts
 
         public string StatusDisplay
         {
-            get => _postService.GetStatusDefinition(EditItem.status).name;
+            get => _postService.GetStatusDefinition(EditItem.status)?.name;
         }
 
         public string VisibilityDisplay
@@ -56,7 +56,7 @@ namespace Jetty_Mobile.ViewModels.Posts
             {
                 StatusDetails details = _postService.GetStatusDefinition(EditItem.status);
 
-                string statusText = details.privateFlag ? "Private" : "Public";
+                string statusText = details?.privateFlag == true ? "Private" : "Public";
 
                 return statusText;
             }

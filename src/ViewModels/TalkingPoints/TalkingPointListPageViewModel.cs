@@ -141,7 +141,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
         {
             var results = await _talkingPointService.GetFullTalkingPointList(SearchBarText);
 
-            return results;
+            return results.Skip(skipCount).Take(takeCount);
         }
 
         #region Category Sub-Load

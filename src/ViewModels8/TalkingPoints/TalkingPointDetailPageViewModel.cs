@@ -143,6 +143,10 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
             {
                 DataIsValid = false;
             }
+            else if (string.IsNullOrEmpty(EditItem.title.raw))
+            {
+                DataIsValid = false;
+            }
             else if (string.IsNullOrEmpty(EditItem.content.raw))
             {
                 DataIsValid = false;

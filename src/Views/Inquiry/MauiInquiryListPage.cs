@@ -3,6 +3,7 @@ using Jetty_Mobile.Helpers.Views;
 using Jetty_Mobile.Models.Inquiry;
 using Jetty_Mobile.ViewModels.Inquiry;
 using Jetty_Mobile.Helpers;
+using Jetty_Mobile.Resources.Controls;
 
 namespace Jetty_Mobile.Views.Inquiry;
 
@@ -81,7 +82,7 @@ public partial class MauiInquiryListPage : JettyContentPage
     private void OnTabChanged(object sender, EventArgs e)
     {
         // Update the ViewModel's selected tab
-        _viewModel.SelectedTab = inquiryTabView.SelectedIndex;
-        _viewModel.ChangeSelectedTab(inquiryTabView.SelectedIndex);
+        _viewModel.SelectedTab = ((JettyTabView)sender).SelectedIndex;
+        _viewModel.ChangeSelectedTab(((JettyTabView)sender).SelectedIndex);
     }
 }

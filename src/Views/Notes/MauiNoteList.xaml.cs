@@ -252,6 +252,7 @@ public partial class MauiNoteList : JettyContentPage
         if (n.WasUpdated)
         {
             await _viewModel.UpdateItemInList(n.UpdatedItem);
+            await HidePleaseWait("MauiNoteList OnDataItemUpdatedNotification");
         }
     }
 

@@ -26,7 +26,7 @@ public partial class PlansAndGuidesListPage : BaseListPage<PlanModel, PlansAndGu
 	{
         try
         {
-            var items = (List<PlanModel>)PlanList.ItemsSource;
+            var items = (IList<PlanModel>)PlanList.ItemsSource;
             if (items?.Count > 0)
             {
                 var last = items[items.Count - 1];
@@ -73,7 +73,7 @@ public partial class PlansAndGuidesListPage : BaseListPage<PlanModel, PlansAndGu
             {
                 otherAccordStuffHeight += ac!.Items[ads].Header.MinimumHeightRequest;
             }
-            var actualHeight = ((PlansAndGuidesListPage)jai.Parent.Parent).Height - otherAccordStuffHeight;
+            var actualHeight = Height - otherAccordStuffHeight;
             var actualWidth = jai.Window.Width;
 
             al.SetLayoutFlags(view, AbsoluteLayoutFlags.None);

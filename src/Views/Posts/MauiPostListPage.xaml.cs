@@ -41,7 +41,7 @@ namespace Jetty_Mobile.Views.Posts
 
         protected virtual async Task LoadItemList (bool resetList = true)
         {
-            await _viewModel.LoadItemList(resetList, 25, 15);
+            await _viewModel.LoadItemList(resetList, 30, 15);
             await WaitNotificationManager.ForceHidePleaseWait("MauiPostListPage LoadItemList");
             _viewModel.IsListRefreshing = false;
         }

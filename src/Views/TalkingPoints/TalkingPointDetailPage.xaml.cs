@@ -149,10 +149,6 @@ public partial class TalkingPointDetailPage : JettyRichTextPage<TalkingPointMode
     }
     #region Events
 
-    private void OnDataChanged(object? sender, TextChangedEventArgs e)
-    {
-    }
-
     #endregion
 
     public override void UpdateRichTextContent(string title, string content)

@@ -94,12 +94,13 @@ public abstract class BindableObject : INotifyPropertyChanged
         slot.IsSet = true;
         slot.DefaultCreated = false;
         slot.FromStyle = (flags & SetFlags.FromStyle) != 0;
+        // As MAUI: a two-way binding updates its source before the change callbacks (TextChanged, Toggled, ...) run.
+        if ((flags & SetFlags.FromBinding) == 0) slot.Binding?.OnTargetChanged();
         if (changed)
         {
             OnPropertyChanged(property.PropertyName);
             property.PropertyChanged?.Invoke(this, old, value);
         }
-        if ((flags & SetFlags.FromBinding) == 0) slot.Binding?.OnTargetChanged();
     }
 
     public void ClearValue(BindableProperty property)

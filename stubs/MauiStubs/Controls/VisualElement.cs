@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Maui.Controls.VisualElement / View / LayoutOptions (.NET MAUI): the common visual properties as plain values, focus/size/loaded events, gesture recognizers.
+// Stand-in for Microsoft.Maui.Controls.VisualElement / View / LayoutOptions (.NET MAUI): the common visual properties as plain values, focus/size/loaded events, gesture recognizers and behaviors.
 using System.ComponentModel;
 using Microsoft.Maui.Graphics;
 
@@ -140,7 +140,13 @@ public class View : VisualElement
     public Thickness Margin { get => (Thickness)GetValue(MarginProperty); set => SetValue(MarginProperty, value); }
 
     public IList<IGestureRecognizer> GestureRecognizers => _gestureRecognizers ??= new ElementCollection<IGestureRecognizer>(this, visual: false);
+
+    IList<Behavior> _behaviors;
+    public IList<Behavior> Behaviors => _behaviors ??= new ElementCollection<Behavior>(this, visual: false);
 }
+
+// A behavior attached to a view (View.Behaviors): a child of the view, so it shares its BindingContext.
+public class Behavior : Element { }
 
 public enum LayoutAlignment { Start, Center, End, Fill }
 

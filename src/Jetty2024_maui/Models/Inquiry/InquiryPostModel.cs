@@ -54,11 +54,11 @@ namespace Jetty_Mobile.Models.Inquiry
 			this.author = sourceData.author;
 			this.tags = sourceData.tags;
 			this.categories = sourceData.categories;
-			this.owner = sourceData.owner.id;
-			this.contact = sourceData.contact.id;
+			this.owner = sourceData.OwnerID;
+			this.contact = sourceData.ContactID;
 			this.inquiry_date_time = sourceData.inquiry_date_time;
-			this.inquiry_status = sourceData.inquiry_status.value;
-			this.inquiry_source = sourceData.inquiry_source.value;
+			this.inquiry_status = sourceData.inquiry_status?.value;
+			this.inquiry_source = sourceData.inquiry_source?.value;
 			this.other_source = sourceData.other_source;
 			this.activities = sourceData.activities;
 

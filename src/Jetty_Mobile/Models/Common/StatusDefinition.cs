@@ -1,4 +1,4 @@
-using System.Text.Json.Serialization;
+using Newtonsoft.Json;
 using Jetty_Mobile.DeviceDB.DBEntities;
 
 namespace Jetty_Mobile.Models.Common;
@@ -10,7 +10,7 @@ public class StatusDefinition
     public StatusDetails draft { get; set; }
     public StatusDetails pending { get; set; }
 
-    [JsonPropertyName("private")]
+    [JsonProperty("private")]
     public StatusDetails Private { get; set; }
 
     public StatusDetails trash { get; set; }
@@ -20,13 +20,13 @@ public class StatusDetails
 {
     public string name { get; set; }
 
-    [JsonPropertyName("private")]
+    [JsonProperty("private")]
     public bool privateFlag { get; set; }
 
-    [JsonPropertyName("protected")]
+    [JsonProperty("protected")]
     public bool protectedFlag { get; set; }
 
-    [JsonPropertyName("public")]
+    [JsonProperty("public")]
     public bool publicFlag { get; set; }
     public bool queryable { get; set; }
     public bool show_in_list { get; set; }

@@ -109,7 +109,7 @@ namespace Jetty_Mobile.ViewModels.NewsFeed
                 try
                 {
                     int skipCount = resetList ? 0 : ItemList.Count;
-                    int takeCount = resetList ? 50 : 100;   //Initial load is 50 and LOD loads another 100
+                    int takeCount = 50;   //Initial load and LOD each load 50 (the Notified API pages by a fixed pageSize)
                     var results = await GetListItems(skipCount, takeCount);
                     if (results == null)
                     {

@@ -63,7 +63,7 @@ public partial class MauiTemplateSelectPopup : JettyPopupPage
             }
             _viewModel.ParentTemplate = _stack.Pop();
             await ShowPleaseWait("MauiTemplateSelectPopup OnBackButtonTapped");
-            UpdateBreadcrumbList();
+            UpdateBreadcrumbList(_viewModel.ParentTemplate);
             await LoadItemList(true);
         }
         else
@@ -75,7 +75,7 @@ public partial class MauiTemplateSelectPopup : JettyPopupPage
     private void UpdateBreadcrumbList(TemplateModel currentItem = null)
     {
         string newBreadcrumb = "Templates";
-        foreach (var item in _stack)
+        foreach (var item in _stack.Reverse())
         {
             if (!string.IsNullOrEmpty(item.titleText))
             {
@@ -92,6 +92,7 @@ public partial class MauiTemplateSelectPopup : JettyPopupPage
         _viewModel.DisplayBreadCrumb = newBreadcrumb;
         MainThread.BeginInvokeOnMainThread(() =>
         {
+            BreadcrumbTrail.AppendTrail(newBreadcrumb);
         });
     }
     protected async Task LoadItemList(bool resetList = true)

@@ -60,6 +60,11 @@ public class MainMenuItem
                 isSideMenu ? AppImages.SideMenuContacts : AppImages.MainMenuContacts,
                 (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Contacts.MauiContactListPage())));
 
+        // no plans icon in AppImages
+        output.Add(new MainMenuItem(MenuOption.PlansAndGuides,
+                isSideMenu ? AppStrings.SideMenu_PlansAndGuides : AppStrings.MainMenu_PlansAndGuides, null,
+                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.PlansAndGuides.PlansAndGuidesListPage())));
+
         if (isSideMenu)
         {
             output.Add(new MainMenuItem(MenuOption.MyAccount, AppStrings.MainMenu_MyAccount,

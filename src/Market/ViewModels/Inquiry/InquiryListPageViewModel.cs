@@ -22,7 +22,7 @@ namespace Jetty_Mobile.ViewModels.Inquiry
 		public int SelectedTab
 		{
 			get { return _selectedTab; }
-			set { _selectedTab = value; }
+			set { SetValue(ref _selectedTab, value); }
 		}
         
         public Color AllTabTextColor => (SelectedListType == InquiryStatus.All) ? TabSelectorTextActive : TabSelectorText;

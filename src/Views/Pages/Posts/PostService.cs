@@ -74,7 +74,7 @@ namespace Jetty_Mobile.Services.Posts
                 //Therefore, these lists are fetched separately and the needed values
                 //are looked up and stored in additional (non-persisted) model properties.
                 
-                url = ServiceEndpointUrls.GetTagList.GetURL();
+                url = ServiceEndpointUrls.GetTagList.SetParam("per_page", 100).GetURL();
                 List<TagModel> tagList = await _httpRequester.GetAsync<List<TagModel>>(url);
 
                 IUserService _userService = App.Container.Resolve<IUserService>();
@@ -116,7 +116,7 @@ namespace Jetty_Mobile.Services.Posts
                 //Therefore, these lists are fetched separately and the needed values
                 //are looked up and stored in additional (non-persisted) model properties.
 
-                url = ServiceEndpointUrls.GetTagList.GetURL();
+                url = ServiceEndpointUrls.GetTagList.SetParam("per_page", 100).GetURL();
                 List<TagModel> tagList = await _httpRequester.GetAsync<List<TagModel>>(url);
 
                 IUserService _userService = App.Container.Resolve<IUserService>();

@@ -16,4 +16,10 @@ public partial class PlansDetailPage : BaseDetailPage<PlanModel, PlanDetailPageV
         BindingContext = _viewModel;
     }
 
+    protected override async void OnAppearing()
+    {
+        base.OnAppearing();
+        await _viewModel.GetPlanDetail();
+    }
+
 }

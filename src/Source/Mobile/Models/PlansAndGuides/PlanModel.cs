@@ -11,7 +11,8 @@ namespace Jetty_Mobile.Models.PlansAndGuides
 {
     public class PlanModel : BaseModel
     {
-        public Guid? PlanID { get; set; }
+        // the server's int id, as GetPlanDetail(Guid) takes it
+        public Guid? PlanID => new Guid(id, 0, 0, new byte[8]);
 
         public string Title { get; set; }
 

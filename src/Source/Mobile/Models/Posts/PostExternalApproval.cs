@@ -6,7 +6,7 @@ namespace Jetty_Mobile.Models.Posts
     /// <summary>
     /// Model used to represent post External Approval
     /// </summary>
-    public class PostExternalApproval
+    public class PostExternalApproval : PropertyChangedModel
     {
         /// <summary>
         /// Gets or sets the Approver for this Approval Request
@@ -31,7 +31,8 @@ namespace Jetty_Mobile.Models.Posts
         /// <summary>
         /// Gets or sets whether or not this is an active Approval Request
         /// </summary>
-        public bool status { get; set; }
+        public bool status { get => _status; set => SetValue(ref _status, value); }
+        private bool _status;
 
         /// <summary>
         /// Gets the background color of the approval item in the list

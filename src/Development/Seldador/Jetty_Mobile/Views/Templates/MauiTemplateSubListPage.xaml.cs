@@ -276,6 +276,7 @@ public partial class MauiTemplateSubListPage : JettyContentPage
   /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
   private async void OnItemDelete(object sender, EventArgs e)
   {
+    _viewModel.SetSelectedItem((sender as SwipeItem).BindingContext as TemplateModel);
     string confirmDelete = String.Format(Jetty_Mobile.Resources.Localization.AppStrings.ConfirmDelete, _viewModel.SelectedItemName);
     bool okToDelete = await DisplayMessagePopup(Jetty_Mobile.Resources.Localization.AppStrings.PleaseConfirm, confirmDelete, 
       Jetty_Mobile.Resources.Localization.AppStrings.Button_Yes, Jetty_Mobile.Resources.Localization.AppStrings.Button_No);
