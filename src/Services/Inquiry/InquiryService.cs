@@ -81,7 +81,7 @@ namespace Jetty_Mobile.Services.Inquiry
 
                 List<InquiryModel> list = await _httpRequester.GetAsync<List<InquiryModel>>(url);
 
-                url = ServiceEndpointUrls.GetTagList.GetURL(true);
+                url = ServiceEndpointUrls.GetTagList.SetParam("per_page", 100).GetURL(true);
 
                 var tagList = await _httpRequester.GetAsync<List<TagModel>>(url);
 

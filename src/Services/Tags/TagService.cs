@@ -94,7 +94,7 @@ namespace Jetty_Mobile.Services.Tags
 
             try
             {
-                var url = ServiceEndpointUrls.GetTagList.SetNotEmptyParam("search", searchValue)
+                var url = ServiceEndpointUrls.GetTagList.SetNotEmptyParam("search", searchValue).SetParam("per_page", 100)
                                                          .GetURL();
 
                 var fullList = await _httpRequester.GetAsync<List<TagModel>>(url);
