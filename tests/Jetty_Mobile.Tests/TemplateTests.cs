@@ -262,12 +262,13 @@ public class TemplateTests(AppFixture app)
     }
 
     [Fact]
-    public void DeleteAndShare_TheSwipedRowInAFolder()
+    public void DeleteAndShare_TheSwipedRowInAFolder_ShareByHold()
     {
         var key = NewKey();
         var folder = AddTemplate($"{key} folder");
         var first = AddTemplate($"{key} first", folder.Id, "<p>First body</p>");
         var second = AddTemplate($"{key} second", folder.Id, "<p>Second body</p>");
+        AddTemplate($"{key} top", 0, "<p>Top body</p>");
         try
         {
             var phone = OpenTemplates(key);
@@ -281,7 +282,11 @@ public class TemplateTests(AppFixture app)
             screen = phone.Execute("tap Yes");
             Assert.Contains($"Label \"{key} first\"", screen);
             Assert.DoesNotContain($"Label \"{key} second\"", screen);
-            Assert.Equal([folder.Id, first.Id], Saved(key).Select(p => p.Id).Order());
+            Assert.Equal([folder.Id, first.Id], Saved(key).Where(p => p.Parent == folder.Id || p.Id == folder.Id).Select(p => p.Id).Order());
+
+            phone.Execute("back");
+            screen = phone.Execute($"hold {key} top");
+            Assert.Contains($"device: Share.Request \"Share {key} top\"", screen);
             phone.Stop();
         }
         finally
