@@ -241,6 +241,8 @@ public sealed class Phone
                 sb.Append(new string(' ', childDepth * 2)).AppendLine($"[{++row}]");
                 RenderElement(sb, item, childDepth + 1);
             }
+            if (radList.LoadOnDemandItem is not null)
+                RenderElement(sb, radList.LoadOnDemandItem, childDepth);
             return;
         }
         if (element is Telerik.Maui.Controls.RadTabView tabView)
@@ -357,7 +359,7 @@ public sealed class Phone
         IEnumerable children = element switch
         {
             ListView listView => new object[] { listView.Header }.Concat(listView.RealizedCells).Append(listView.Footer).Where(c => c is Element),
-            Telerik.Maui.Controls.Compatibility.DataControls.RadListView radList => radList.RealizedItems,
+            Telerik.Maui.Controls.Compatibility.DataControls.RadListView radList => radList.RealizedItems.Append(radList.LoadOnDemandItem).Where(i => i is not null),
             Telerik.Maui.Controls.RadTabView tabView => new object[] { tabView.SelectedItem?.Content }.Where(c => c is not null),
             IVisualTreeElement tree => tree.GetVisualChildren(),
             _ => Array.Empty<object>(),

@@ -39,6 +39,8 @@ public sealed class AppFixture : IAsyncLifetime
         _server = JettyServer.JettyServerApp.Build(["--urls", $"https://localhost:{port}"]);
         await _server.StartAsync();
         Domain = $"localhost:{port}/jetty.site";
+        // the news feed's Notified address points at this machine's replacement server
+        Environment.SetEnvironmentVariable("JETTY_NOTIFIED_URL", $"https://localhost:{port}/api/listen/mentions/");
     }
 
     public async Task DisposeAsync() => await _server.DisposeAsync();

@@ -42,6 +42,36 @@ public class ContactTests(AppFixture app)
     }
 
     [Fact]
+    public void ContactList_AFullPageOffersMore_MoreLoadsTheRest()
+    {
+        var key = "zz" + Guid.NewGuid().ToString("N")[..6];
+        lock (app.Store.Sync)
+        {
+            var id = app.Store.Users.Max(u => u.Id);
+            for (var i = 1; i <= 101; i++)
+                app.Store.Users.Add(new JettyServer.User { Id = id + i, Username = $"{key}{i}", Name = $"Temp {key}{i:000}", FirstName = "Temp",
+                    LastName = $"{key}{i:000}", Slug = $"{key}{i}", Email = $"{key}{i}@example.com", Roles = ["poweruser"] });
+        }
+        try
+        {
+            var phone = OpenContacts();
+            phone.Execute("type AutoSearchBar " + key);
+            var screen = phone.Execute("enter AutoSearchBar");
+            Assert.Contains("[100]", screen);
+            Assert.DoesNotContain("[101]", screen);
+            screen = phone.Execute("tap Load more");
+            Assert.Contains("[101]", screen);
+            Assert.DoesNotContain("Load more", screen);
+            phone.Stop();
+        }
+        finally
+        {
+            lock (app.Store.Sync)
+                app.Store.Users.RemoveAll(u => u.Username.StartsWith(key));
+        }
+    }
+
+    [Fact]
     public void ContactList_ShowsContacts_SearchAndPullToRefresh()
     {
         var phone = OpenContacts();

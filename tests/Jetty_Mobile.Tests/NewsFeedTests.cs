@@ -11,7 +11,6 @@ public class NewsFeedTests
     public NewsFeedTests(AppFixture app)
     {
         this.app = app;
-        Environment.SetEnvironmentVariable("JETTY_NOTIFIED_URL", $"https://{app.Domain.Split('/')[0]}/api/listen/mentions/");
     }
 
     [Fact]
