@@ -8,7 +8,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 8: checklists from the server, their tasks, ticking a task, search and refresh.
+// Issue 8: checklists from the server, their tasks, ticking a task, search and refresh, opening and sharing a checklist.
 [Collection("App")]
 public class ChecklistTests(AppFixture app)
 {
@@ -27,6 +27,23 @@ public class ChecklistTests(AppFixture app)
         Assert.Contains("picked \"New hire onboarding\"", screen);
         Assert.DoesNotContain("Call the duty officer.", screen);
         Assert.Equal(2, screen[screen.IndexOf("ListView #ItemListView")..].Split("JettyCheckbox [x]").Length - 1);
+        phone.Stop();
+    }
+
+    [Fact]
+    public void OpenAChecklist_ShareOneByPressAndHold()
+    {
+        var phone = app.NewPhone();
+        phone.Start();
+        app.LogIn(phone);
+        phone.Execute("tap Checklists");
+        var screen = phone.Execute("pick ChecklistListView 2");
+        Assert.StartsWith("== ChecklistDetailPage", screen);
+        Assert.Contains("Under Construction", screen);
+
+        phone.Execute("back");
+        screen = phone.Execute("hold Storm response");
+        Assert.Contains("device: Share.Request \"Share Storm response\"", screen);
         phone.Stop();
     }
 
