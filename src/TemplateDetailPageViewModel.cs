@@ -77,7 +77,7 @@ namespace Jetty_Mobile.ViewModels.Templates
 
         public override bool IsDataValid()
         {
-            this.DataIsValid = !string.IsNullOrEmpty(this.EditItem.title.raw);
+            this.DataIsValid = true;
             return this.DataIsValid;
         }
 

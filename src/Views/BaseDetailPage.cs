@@ -321,7 +321,14 @@ public abstract class BaseDetailPage<TModel, TViewModel> : JettyContentPage wher
             }
 
             // close this detail page and return to main page
-            await Navigation.PopAsync();
+            if (Navigation.NavigationStack.Count == 1)
+            {
+                // the page is its navigation's root (opened from the menu): nothing to pop
+                await HidePleaseWait("BaseDetailPage CloseMe Root");
+                App.DisplayMainMenu();
+            }
+            else
+                await Navigation.PopAsync();
         }
         catch (Exception ex)
         {

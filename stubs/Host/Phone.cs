@@ -77,9 +77,10 @@ public sealed class Phone
                 {
                     var (name, text) = SplitFirst(rest);
                     if (Find(name) is Element box && Walk(box).OfType<HybridWebView>().FirstOrDefault() is { ScriptResponder: not null } web)
-                    {   // typing into a web editor: its page replaces the body and reports the change
+                    {   // typing into a web editor: its page takes the new body, and Quill reports a change for each key typed
                         web.ScriptResponder("quill.root.innerHTML = `" + text + "`");
-                        web.SendRawMessageReceived("TEXT_CHANGED");
+                        for (int key = 1; key < text.Length; key++)
+                            web.SendRawMessageReceived("TEXT_CHANGED");
                         return null;
                     }
                     if (Find(name) is not InputView input)
@@ -129,16 +130,20 @@ public sealed class Phone
     }
 
     // The web page of each newly shown HybridWebView (no script runs here): it keeps the Quill editor's body
-    // (quill.root.innerHTML), posts EDITOR_INITIALIZED, then TEXT_CHANGED as Quill does when the body is first set.
+    // (quill.root.innerHTML), posts EDITOR_INITIALIZED, and TEXT_CHANGED after each body the app sets, as Quill does.
     private void LoadWebPages()
     {
         foreach (var web in Visible().OfType<HybridWebView>().Where(w => w.ScriptResponder is null).ToList())
         {
             string body = "";
-            web.ScriptResponder = script => script.StartsWith("quill.root.innerHTML = `") ? body = script[24..^1]
-                : script == "quill.root.innerHTML" ? body : script == "quill.hasFocus()" ? "false" : null;
+            web.ScriptResponder = script =>
+            {
+                if (!script.StartsWith("quill.root.innerHTML = `"))
+                    return script == "quill.root.innerHTML" ? body : script == "quill.hasFocus()" ? "false" : null;
+                _loop.Post(_ => web.SendRawMessageReceived("TEXT_CHANGED"), null);
+                return body = script[24..^1];
+            };
             web.SendRawMessageReceived("EDITOR_INITIALIZED");
-            web.SendRawMessageReceived("TEXT_CHANGED");
         }
     }
 

@@ -88,7 +88,7 @@ public class ChecklistTests(AppFixture app)
         Assert.Contains("picked \"Storm response\"", phone.Execute("enter AutoSearchBar"));
         Rest(app, HttpMethod.Post, "jetty/vbeta1/tasks/612", "{\"isCompleted\":true}");
         screen = PullToRefresh(phone, "ItemListView");
-        Assert.Contains("JettyCheckbox [x]\n      JettyLabel (tap)", screen);
+        Assert.Contains("JettyCheckbox [x]\n      JettyLabel \"Share the first update on every channel.\" (tap)", screen);
         Rest(app, HttpMethod.Post, "jetty/vbeta1/tasks/612", "{\"isCompleted\":false}");
         phone.Stop();
     }

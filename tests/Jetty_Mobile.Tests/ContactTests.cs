@@ -105,26 +105,39 @@ public class ContactTests(AppFixture app)
     [Fact]
     public void Filters_AnyOrAllOfTagsSubscriptionsGroups_ClearingShowsAllAgain()
     {
-        var phone = OpenContacts();
-        Assert.Contains("JettyLabel \"Council Office\"", phone.Execute("tap Show Filters"));
+        // ten terms that sort first in each list: the seeded ones come past WordPress's first page of 10
+        lock (app.Store.Sync)
+            foreach (var taxonomy in new[] { "user_tags", "subscriptions", "groups" })
+                for (var i = 0; i < 10; i++)
+                    app.Store.AddTerm(new JettyServer.Term { Id = app.Store.NewTermId(), Taxonomy = taxonomy, Name = $"aa-filler-{i}", Slug = $"aa-filler-{i}" });
+        try
+        {
+            var phone = OpenContacts();
+            Assert.Contains("JettyLabel \"Council Office\"", phone.Execute("tap Show Filters"));
 
-        Assert.Equal("Jane Doyle,Mark Ortega", Names(Tick(phone, "Internal")));
-        var screen = Tick(phone, "Council Office");
-        Assert.Equal("Jane Doyle,Mark Ortega,Priya Nair", Names(screen));     // any: Internal or Council Office
-        Assert.Contains("Contact can include any Filter selected.", screen);
+            Assert.Equal("Jane Doyle,Mark Ortega", Names(Tick(phone, "Internal")));
+            var screen = Tick(phone, "Council Office");
+            Assert.Equal("Jane Doyle,Mark Ortega,Priya Nair", Names(screen));     // any: Internal or Council Office
+            Assert.Contains("Contact can include any Filter selected.", screen);
 
-        screen = phone.Execute("tap Switch");
-        Assert.Contains("Contact must include all Filters selected.", screen);
-        Assert.Equal("Mark Ortega", Names(screen));                           // all: Internal and Council Office
-        Assert.Equal("Mark Ortega,Priya Nair", Names(Tick(phone, "Internal")));
-        Assert.Equal(All, Names(Tick(phone, "Council Office")));               // all of nothing: everyone
+            screen = phone.Execute("tap Switch");
+            Assert.Contains("Contact must include all Filters selected.", screen);
+            Assert.Equal("Mark Ortega", Names(screen));                           // all: Internal and Council Office
+            Assert.Equal("Mark Ortega,Priya Nair", Names(Tick(phone, "Internal")));
+            Assert.Equal(All, Names(Tick(phone, "Council Office")));               // all of nothing: everyone
 
-        Tick(phone, "Press");
-        Assert.Equal("Tom Becker", Names(Tick(phone, "Daily Digest")));
-        Assert.Equal("Jane Doyle,Mark Ortega,Tom Becker", Names(phone.Execute("tap Switch")));
-        Tick(phone, "Press");
-        Assert.Equal(All, Names(Tick(phone, "Daily Digest")));
-        phone.Stop();
+            Tick(phone, "Press");
+            Assert.Equal("Tom Becker", Names(Tick(phone, "Daily Digest")));
+            Assert.Equal("Jane Doyle,Mark Ortega,Tom Becker", Names(phone.Execute("tap Switch")));
+            Tick(phone, "Press");
+            Assert.Equal(All, Names(Tick(phone, "Daily Digest")));
+            phone.Stop();
+        }
+        finally
+        {
+            lock (app.Store.Sync)
+                app.Store.Terms.RemoveAll(t => t.Name.StartsWith("aa-filler-") && t.Taxonomy != "post_tag");
+        }
     }
 
     private Phone OpenContact(string search)

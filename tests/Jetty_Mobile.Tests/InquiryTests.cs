@@ -270,6 +270,27 @@ public class InquiryTests(AppFixture app)
     }
 
     [Fact]
+    public void AddActivity_SendResponseMarksItResponded_ALaterSaveKeepsThatStatus()
+    {
+        var inquiry = NewInquiry(NewKey());
+        var phone = OpenInquiry(inquiry);
+        phone.Execute("tap Add");
+        phone.Execute("pick ActivityPicker 3");
+        phone.Execute("type ActivityEditor The hearing will be streamed.");
+        phone.Execute("tap Save");
+        Assert.Contains("picked \"Responded\"", phone.Execute("pick JettyTabView 2"));
+
+        phone.Execute("pick JettyTabView 3");
+        phone.Execute("type JettyEntry parks");
+        phone.Execute("tap Add");
+        phone.Execute("tap save_icon_android");
+        var saved = Saved(inquiry);
+        Assert.Equal("Responded", saved.InquiryStatus);
+        Assert.Equal([10, 12], saved.TermIds("post_tag").Order());
+        phone.Stop();
+    }
+
+    [Fact]
     public void Contact_CallAndDetailsPopupLinks()
     {
         var inquiry = NewInquiry(NewKey());

@@ -63,7 +63,7 @@ public class MyAccountTests(AppFixture app)
     }
 
     [Fact]
-    public void LeavingWithUnsavedChanges_PopupYesSaves_NoRestoresTheSavedValues()
+    public void LeavingWithUnsavedChanges_PopupYesSaves_NoRestoresTheSavedValues_BackShowsTheMainMenu()
     {
         var phone = OpenMyAccount();
         phone.Execute("type OrganizationEntry Riverton Popup Yes");
@@ -76,6 +76,12 @@ public class MyAccountTests(AppFixture app)
         phone.Execute("tap No");
         Assert.Equal("Riverton Popup Yes", Jane().Organization);
         Assert.Contains("#OrganizationEntry \"Riverton Popup Yes\"", Reopen(phone).Execute("show"));
+
+        // the back button: my account is the menu's own page, so Yes saves and shows the main menu, no please-wait left
+        phone.Execute("type OrganizationEntry Riverton Back Yes");
+        Assert.Contains("== SaveChangesPopup", phone.Execute("back"));
+        Assert.StartsWith("== MauiMainMenu", phone.Execute("tap Yes"));
+        Assert.Equal("Riverton Back Yes", Jane().Organization);
         phone.Stop();
     }
 

@@ -46,6 +46,41 @@ public class NoteTests(AppFixture app)
     }
 
     [Fact]
+    public void MyNote_LeavingWithChanges_BackAsks_MenuNoDiscards_AutoSaveSaves()
+    {
+        var phone = app.NewPhone();
+        phone.Start();
+        app.LogIn(phone);
+        var word = Guid.NewGuid().ToString("N");
+        phone.Execute("tap Notes");
+        phone.Execute($"type QuillEditor <p>Kept {word}</p>");
+        Assert.Contains("== SaveChangesPopup", phone.Execute("back"));
+        Assert.StartsWith("== MauiNoteList", phone.Execute("tap Cancel"));
+        phone.Execute("back");
+        Assert.StartsWith("== MauiMainMenu", phone.Execute("tap Yes"));
+        Assert.Contains($"Kept {word}", (string)MyNote("jane")["content"]["raw"]);
+
+        phone.Execute("tap Notes");
+        phone.Execute($"type QuillEditor <p>Dropped {word}</p>");
+        Assert.Contains("== SaveChangesPopup", phone.Execute("tap menu"));
+        Assert.StartsWith("== MauiSideMenu", phone.Execute("tap No"));
+        Assert.Contains($"HybridWebView #QuillEditor \"<p>Kept {word}</p>\"", phone.Execute("tap menu"));
+
+        AppSettings.AutoSaveChanges = true;
+        try
+        {
+            phone.Execute($"type QuillEditor <p>Auto {word}</p>");
+            Assert.StartsWith("== MauiMainMenu", phone.Execute("back"));
+            Assert.Contains($"Auto {word}", (string)MyNote("jane")["content"]["raw"]);
+        }
+        finally
+        {
+            AppSettings.AutoSaveChanges = false;
+        }
+        phone.Stop();
+    }
+
+    [Fact]
     public void MyNote_IsCreatedOnTheServerWhenTheUserHasNone()
     {
         Assert.Empty(ChecklistTests.Rest(app, HttpMethod.Get, "jetty/vbeta1/status_board?search=mark%3A+Notes&status=publish,draft").AsArray());

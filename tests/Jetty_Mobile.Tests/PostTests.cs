@@ -274,13 +274,14 @@ public class PostTests(AppFixture app)
     }
 
     [Fact]
-    public void Tags_OneThePostHasIsRefused_OneRemovedComesBackWithItsId_TagsPastTheFirstTenStay()
+    public void Tags_OneThePostHasIsRefused_RemovedOnesComeBackWithTheirIds_TagsPastTheFirstTenStay()
     {
         var phone = OpenPosts();
         var tags = new TagService();
         for (int i = 0; i < 10; i++)
             tags.CreateTag($"aa-filler-{i}").GetAwaiter().GetResult();
-        int late = tags.CreateTag("zz-" + Guid.NewGuid().ToString("N")[..8]).GetAwaiter().GetResult().id;
+        string lateName = "zz-" + Guid.NewGuid().ToString("N")[..8];
+        int late = tags.CreateTag(lateName).GetAwaiter().GetResult().id;
         int id = NewPost("Egret marsh", "draft", 10, late);
         var screen = Search(phone, "Egret marsh");
         Assert.Contains("Label \"Uncategorized, budget, zz-", screen);
@@ -294,6 +295,10 @@ public class PostTests(AppFixture app)
 
         phone.Execute("tap round_delete");
         Assert.Contains("[save_icon_android]", phone.Execute("tap Yes"));
+        phone.Execute("tap round_delete");
+        Assert.DoesNotContain(lateName, phone.Execute("tap Yes"));
+        phone.Execute("type TagEntry " + lateName);     // its place in the saved list is past the end of the emptied one
+        Assert.Contains($"\"{lateName}\"", phone.Execute("tap Add"));
         phone.Execute("type TagEntry budget");
         Assert.DoesNotContain("[save_icon_android]", phone.Execute("tap Add"));
         phone.Execute("tap Events");

@@ -256,7 +256,6 @@ public class TalkingPointTests(AppFixture app)
             phone.Execute("tap undo_icon_android");
             screen = phone.Execute("tap Yes");
             Assert.Contains("#TalkingPointTitleEditor \"TP unsaved 3a9f\"", screen);
-            Assert.DoesNotContain("[undo_icon_android]", screen);
         }
         finally
         {

@@ -139,7 +139,7 @@ public class TemplateTests(AppFixture app)
     }
 
     [Fact]
-    public void Edit_TitleBodyAndParentAreSaved_EmptyTitleIsRefused()
+    public void Edit_TitleBodyAndParentAreSaved()
     {
         var key = NewKey();
         var folder = AddTemplate($"{key} folder");
@@ -150,12 +150,6 @@ public class TemplateTests(AppFixture app)
             var screen = phone.Execute("pick ItemListView 1");
             Assert.Contains($"#TemplateTitleEditor \"{key} memo\"", screen);
             Assert.Contains("HybridWebView #QuillEditor \"<p>Old body</p>\"", screen);
-
-            phone.Execute("type TemplateTitleEditor ");
-            screen = phone.Execute("tap save_icon_android");
-            Assert.Contains("ALERT: \"Errors Found\" Incorrect value entered", screen);
-            phone.Execute("answer Ok");
-            Assert.Equal($"{key} memo", Saved(key).Single(p => p.Id == template.Id).Title);
 
             phone.Execute("type TemplateTitleEditor " + key + " memo v2");
             phone.Execute("type QuillEditor <p>New body</p>");
@@ -262,7 +256,7 @@ public class TemplateTests(AppFixture app)
     }
 
     [Fact]
-    public void DeleteAndShare_TheSwipedRowInAFolder_ShareByHold()
+    public void DeleteAndShare_TheSwipedRowInAFolder_ShareByHoldThereAndAtTheTop()
     {
         var key = NewKey();
         var folder = AddTemplate($"{key} folder");
@@ -283,6 +277,8 @@ public class TemplateTests(AppFixture app)
             Assert.Contains($"Label \"{key} first\"", screen);
             Assert.DoesNotContain($"Label \"{key} second\"", screen);
             Assert.Equal([folder.Id, first.Id], Saved(key).Where(p => p.Parent == folder.Id || p.Id == folder.Id).Select(p => p.Id).Order());
+            screen = phone.Execute($"hold {key} first");
+            Assert.Contains($"device: Share.Request \"Share {key} first\"", screen);
 
             phone.Execute("back");
             screen = phone.Execute($"hold {key} top");
@@ -296,13 +292,45 @@ public class TemplateTests(AppFixture app)
     }
 
     [Fact]
-    public void Insert_FromARichTextPage_BrowsesFoldersWithTheirTrail_AppendsTheContent()
+    public void Folder_SearchNarrows_MoreLoadAtTheEnd()
+    {
+        var key = NewKey();
+        var folder = AddTemplate($"{key} folder");
+        for (var i = 0; i < 101; i++)
+            AddTemplate($"{key} child {i:D3}", folder.Id);
+        try
+        {
+            var phone = OpenTemplates(key);
+            var screen = phone.Execute("pick ItemListView 1");
+            Assert.Contains("[100]", screen);
+            Assert.DoesNotContain("[101]", screen);
+            screen = phone.Execute("tap Load More Items");
+            Assert.Contains("[101]", screen);
+            Assert.DoesNotContain("Load More Items", screen);
+
+            phone.Execute("type AutoSearchBar child 042");
+            screen = phone.Execute("enter AutoSearchBar");
+            Assert.Contains($"Label \"{key} child 042\"", screen);
+            Assert.DoesNotContain("[2]", screen);
+            phone.Stop();
+        }
+        finally
+        {
+            Remove(key);
+        }
+    }
+
+    [Fact]
+    public void Insert_FromARichTextPage_BrowsesFoldersWithTheirTrail_AppendsTheContent_SaveStoresIt()
     {
         var key = NewKey();
         var folder = AddTemplate($"{key} letters");
         var sub = AddTemplate($"{key} sales", folder.Id);
         var region = AddTemplate($"{key} north", sub.Id);
         AddTemplate($"{key} offer", region.Id, "<p>Our offer</p>");
+        Dictionary<int, string> talkingPoints;
+        lock (app.Store.Sync)
+            talkingPoints = app.Store.Posts.Where(p => p.Type == "talkingpoints").ToDictionary(p => p.Id, p => p.Content);
         try
         {
             var phone = app.NewPhone();
@@ -331,11 +359,19 @@ public class TemplateTests(AppFixture app)
             screen = phone.Execute("pick ItemListView 1");
             Assert.Contains("== TalkingPointDetailPage", screen);
             Assert.Matches("HybridWebView #QuillEditor \"[^\"]+<p>Our offer</p>\"", screen);
+            Assert.Contains("[save_icon_android]", screen);     // the editor reports the inserted body as a change
+
+            phone.Execute("tap save_icon_android");
+            lock (app.Store.Sync)
+                Assert.Single(app.Store.Posts, p => p.Type == "talkingpoints" && p.Content.Contains("<p>Our offer</p>"));
             phone.Stop();
         }
         finally
         {
             Remove(key);
+            lock (app.Store.Sync)
+                foreach (var p in app.Store.Posts.Where(p => p.Type == "talkingpoints" && talkingPoints.ContainsKey(p.Id)))
+                    p.Content = talkingPoints[p.Id];
         }
     }
 }

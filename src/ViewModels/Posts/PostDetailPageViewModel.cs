@@ -447,8 +447,8 @@ namespace Jetty_Mobile.ViewModels.Posts
                         EditItem.fullTagList = new List<TagModel>();
                     }
 
-                    EditItem.tags.Insert(iNew, tag.id);
-                    EditItem.fullTagList.Insert(iNew, tag);
+                    EditItem.tags.Insert(Math.Min(iNew, EditItem.tags.Count), tag.id);
+                    EditItem.fullTagList.Insert(Math.Min(iNew, EditItem.fullTagList.Count), tag);
                 }
                 else
                 {

@@ -1,5 +1,6 @@
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
 using Jetty_Mobile.Helpers.Constants;
+using Jetty_Mobile.Helpers.Enums;
 using Jetty_Mobile.Helpers.Settings;
 using Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.Models.Notes;
@@ -95,32 +96,96 @@ public partial class MauiNoteList : JettyContentPage
         {
             if (_viewModel.HasDataChanged())
             {
-                await ShowPleaseWait("MauiNoteList OnSaveClicked");
-
-                await CollectDataToSave();
-
-                if (!_viewModel.IsDataValid())
-                {
-                    await HidePleaseWait("MauiNoteList SaveData Invalid");
-                    await App.DisplayAlert(AppStrings.Title_ErrorsFound, _viewModel.GetInvalidDataMessage(), AppStrings.Button_OK);
-                }
-                else
-                {
-                    string response = await _viewModel.SaveData();
-                    await HidePleaseWait("MauiNoteList Data Saved");
-
-                    if (response != AppStrings.SaveData_Ok)
-                    {
-                        await HttpUtil.DisplayLastErrorDialog();
-                    }
-
-                    UpdateToolbar();
-                }
+                await SaveMyNote();
             }
         }
         catch (Exception ex)
         {
             await App.DisplayAlert("OnSaveClicked Error", ex.Message, "OK");
+        }
+    }
+
+    // true when my note was saved
+    private async Task<bool> SaveMyNote()
+    {
+        await ShowPleaseWait("MauiNoteList OnSaveClicked");
+
+        await CollectDataToSave();
+
+        if (!_viewModel.IsDataValid())
+        {
+            await HidePleaseWait("MauiNoteList SaveData Invalid");
+            await App.DisplayAlert(AppStrings.Title_ErrorsFound, _viewModel.GetInvalidDataMessage(), AppStrings.Button_OK);
+            return false;
+        }
+
+        string response = await _viewModel.SaveData();
+        await HidePleaseWait("MauiNoteList Data Saved");
+
+        if (response != AppStrings.SaveData_Ok)
+        {
+            await HttpUtil.DisplayLastErrorDialog();
+        }
+
+        UpdateToolbar();
+        return response == AppStrings.SaveData_Ok;
+    }
+
+    // Leaving with changes to my note, as BaseDetailPage does: with auto save on, save; else ask
+    // (Yes saves, No discards, Cancel stays). true when the page may be left.
+    private async Task<bool> SaveChangesOnLeaving()
+    {
+        SaveDataResponse saveResponse = AppSettings.AutoSaveChanges ? SaveDataResponse.Yes : await ShowSaveChangesPopup();
+
+        switch (saveResponse)
+        {
+            case SaveDataResponse.Yes:
+                return await SaveMyNote();
+
+            case SaveDataResponse.No:
+                _viewModel.UndoChanges();
+                await QuillEditor.SetHtml(_viewModel.EditItem.content.raw);
+                _viewModel.IsDirty = false;
+                UpdateToolbar();
+                return true;
+
+            default:
+                return false;
+        }
+    }
+
+    public override async void HandleBackButtonPress()
+    {
+        try
+        {
+            if (!_viewModel.HasDataChanged() || await SaveChangesOnLeaving())
+            {
+                base.HandleBackButtonPress();
+            }
+        }
+        catch (Exception ex)
+        {
+            await App.DisplayAlert("HandleBackButtonPress Error", ex.Message, "OK");
+        }
+    }
+
+    protected override async void OnMainPageIsPresentedChanged(object sender, EventArgs e)
+    {
+        try
+        {
+            if (_sideMenuIsOpen && _viewModel.HasDataChanged())
+            {
+                CloseSideMenu();
+
+                if (await SaveChangesOnLeaving())
+                {
+                    OpenSideMenu();
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            await App.DisplayAlert("OnMainPageIsPresentedChanged Error", ex.Message, "OK");
         }
     }
 

@@ -201,6 +201,7 @@ namespace Jetty_Mobile.Services.Contacts
             {
                 var url = ServiceEndpointUrls.GetContactTags
                                 .SetNotEmptyParam("search", searchValue)
+                                .SetParam("per_page", 100)
                                 .GetURL();
                 var fullList = await _httpRequester.GetAsync<List<ContactTagModel>>(url);
                 list = fullList.Skip(skip).Take(take).ToList();
@@ -221,6 +222,7 @@ namespace Jetty_Mobile.Services.Contacts
             {
                 var url = ServiceEndpointUrls.GetContactSubscriptions
                                 .SetNotEmptyParam("search", searchValue)
+                                .SetParam("per_page", 100)
                                 .GetURL();
                 var fullList = await _httpRequester.GetAsync<List<ContactSubscriptionModel>>(url);
                 list = fullList.Skip(skip).Take(take).ToList();
@@ -241,6 +243,7 @@ namespace Jetty_Mobile.Services.Contacts
             {
                 var url = ServiceEndpointUrls.GetContactGroups
                                 .SetNotEmptyParam("search", searchValue)
+                                .SetParam("per_page", 100)
                                 .GetURL();
                 var fullList = await _httpRequester.GetAsync<List<ContactGroupModel>>(url);
                 list = fullList.Skip(skip).Take(take).ToList();

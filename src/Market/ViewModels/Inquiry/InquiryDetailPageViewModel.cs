@@ -349,9 +349,12 @@ namespace Jetty_Mobile.ViewModels.Inquiry
 
                     if (detail != null && detail.activities != null)
                     {
+                        // a response may have changed the status on the server
                         EditItem.activities = detail.activities;
+                        EditItem.inquiry_status = detail.inquiry_status;
                         SavedItem.activities = JsonUtil.Clone(EditItem).activities;
-                        SortActivityList();
+                        SavedItem.inquiry_status = JsonUtil.Clone(EditItem).inquiry_status;
+                        RefreshLists();
                     }
                 }
             }
