@@ -175,20 +175,29 @@ public class TemplateTests(AppFixture app)
     }
 
     [Fact]
-    public void Leaving_WithChangesAsks_AutoSaveSavesWithoutAsking_UndoRestores()
+    public void Leaving_InAFolder_WithChangesAsks_YesSaves_AutoSaveSavesWithoutAsking_UndoRestores()
     {
         var key = NewKey();
-        var template = AddTemplate($"{key} memo", 0, "<p>Body</p>");
+        var folder = AddTemplate($"{key} folder");
+        var template = AddTemplate($"{key} memo", folder.Id, "<p>Body</p>");
         try
         {
             var phone = OpenTemplates(key);
+            phone.Execute("pick ItemListView 1");
             phone.Execute("pick ItemListView 1");
             phone.Execute("type TemplateTitleEditor " + key + " changed");
             var screen = phone.Execute("back");
             Assert.Contains("== SaveChangesPopup", screen);
             screen = phone.Execute("tap No");
-            Assert.Contains("== MauiTemplateList", screen);
-            Assert.Equal($"{key} memo", Saved(key).Single().Title);
+            Assert.Contains("== MauiTemplateSubListPage", screen);
+            Assert.Equal($"{key} memo", Saved(key).Single(p => p.Id == template.Id).Title);
+
+            phone.Execute("pick ItemListView 1");
+            phone.Execute("type TemplateTitleEditor " + key + " asked");
+            phone.Execute("back");
+            screen = phone.Execute("tap Yes");
+            Assert.Contains("== MauiTemplateSubListPage", screen);
+            Assert.Equal($"{key} asked", Saved(key).Single(p => p.Id == template.Id).Title);
 
             AppSettings.AutoSaveChanges = true;
             try
@@ -198,11 +207,12 @@ public class TemplateTests(AppFixture app)
                 Assert.Contains("[undo_icon_android]", screen);
                 phone.Execute("tap undo_icon_android");
                 screen = phone.Execute("tap Yes");
-                Assert.Contains($"#TemplateTitleEditor \"{key} memo\"", screen);
+                Assert.Contains($"#TemplateTitleEditor \"{key} asked\"", screen);
 
                 phone.Execute("type TemplateTitleEditor " + key + " autosaved");
                 screen = phone.Execute("back");
-                Assert.Contains("== MauiTemplateList", screen);
+                Assert.Contains("== MauiTemplateSubListPage", screen);
+                Assert.DoesNotContain("PleaseWaitPopup", screen);
                 Assert.Contains($"Label \"{key} autosaved\"", screen);
                 Assert.Equal($"{key} autosaved", Saved(key).Single(p => p.Id == template.Id).Title);
             }

@@ -10,6 +10,7 @@ using Jetty_Mobile.Helpers.Utility;
 
 using Jetty_Mobile.Models.Templates;
 using Jetty_Mobile.ViewModels.Templates;
+using Jetty_Mobile.Views.Common;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 
 /// <summary>
@@ -73,7 +74,7 @@ public partial class MauiTemplateSubListPage : JettyContentPage
   protected virtual async Task LoadItemList(bool resetList = true)
   {
     await _viewModel.LoadItemList(resetList, 100, 50);
-    await this.HidePleaseWait("MauiTemplateSublistPage LoadItemList");
+    await WaitNotificationManager.ForceHidePleaseWait("MauiTemplateSublistPage LoadItemList");
     _viewModel.IsListRefreshing = false;
   }
 
