@@ -19,7 +19,7 @@ namespace Jetty_Mobile
     {
         static MauiProgram()
         {
-            AppContext.SetSwitch("Microsoft.Maui.RuntimeFeature.IsHybridWebViewSupported.", true);
+            AppContext.SetSwitch("Microsoft.Maui.RuntimeFeature.IsHybridWebViewSupported", true);
 
             // Make thrown JS exceptions caught and rethrown in .NET so that they are handled by DOTNET_UnhandledExceptionMode.
             AppContext.SetSwitch("HybridWebView.InvokeJavaScriptThrowsExceptions", true);

@@ -1,5 +1,7 @@
+using Autofac;
 using Jetty_Mobile.DeviceDB;
 using Jetty_Mobile.Helpers.Settings;
+using Jetty_Mobile.Services.HttpRequestor;
 using Jetty_Mobile.Views.Common;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -73,6 +75,8 @@ public class LoginTests(AppFixture app)
         Assert.Contains("== MauiMainMenu \"Main Menu\"", screen);
         Assert.True(AppSettings.IsLoggedIn);
         Assert.Equal("Jane Doyle", AppSettings.UserFullName);
+        Assert.NotEmpty(AppSettings.AccessToken);
+        Assert.False(Preferences.Default.ContainsKey("AccessToken"));
         Assert.NotEmpty(LocalTables.TalkingPointCategories.GetItemList());
         phone.Stop();
     }
@@ -132,11 +136,13 @@ public class LoginTests(AppFixture app)
         phone = new Phone();
         Assert.Contains("== MauiMainMenu \"Main Menu\"", phone.Start());
 
-        Preferences.Default.Set("AccessToken", "no-longer-valid");
+        // the requester sends its own token: once the site refuses it, the app logs out
+        App.Container.Resolve<IHttpRequester>().SetToken("no-longer-valid");
         Assert.StartsWith("== LoginPage", phone.Execute("tap Talking Points"));
         phone.Stop();
 
-        Preferences.Default.Set("AccessToken", "no-longer-valid");
+        AppSettings.AccessToken = "no-longer-valid";
+        App.Container.Resolve<IHttpRequester>().SetToken(AppSettings.AccessToken);
         Preferences.Default.Set("IsLoggedIn", true);
         phone = new Phone();
         Assert.Contains("== LoginPage", phone.Start());

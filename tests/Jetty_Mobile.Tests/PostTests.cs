@@ -4,9 +4,9 @@ using Jetty_Mobile.Helpers.Settings;
 using Jetty_Mobile.Models.Common;
 using Jetty_Mobile.Models.MyAccount;
 using Jetty_Mobile.Models.Posts;
+using Jetty_Mobile.Services.HttpRequestor;
 using Jetty_Mobile.Services.Posts;
 using Jetty_Mobile.Services.Tags;
-using Microsoft.Maui.Storage;
 using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
@@ -216,10 +216,10 @@ public class PostTests(AppFixture app)
         var phone = OpenPosts();
         phone.Execute("tap Add");
         phone.Execute("type PostTitleEditor Grebe count");
-        string token = Preferences.Default.Get("AccessToken", "");
-        Preferences.Default.Set("AccessToken", "no-longer-valid");
+        var requester = App.Container.Resolve<IHttpRequester>();
+        requester.SetToken("no-longer-valid");
         var screen = phone.Execute("tap save_icon_android");
-        Preferences.Default.Set("AccessToken", token);
+        requester.SetToken(AppSettings.AccessToken);
         Assert.Contains("ALERT: \"Error: 401\" Invalid or expired token.", screen);
         Assert.Contains("[save_icon_android]", phone.Execute("answer OK"));
         Assert.Empty(Posts.GetPostList("Grebe count", 0, 10).GetAwaiter().GetResult());

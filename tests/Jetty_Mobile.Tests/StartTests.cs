@@ -1,3 +1,5 @@
+using Jetty_Mobile.DeviceDB.DBAdmin.Entities;
+using Jetty_Mobile.DeviceDB.DBServices;
 using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
@@ -27,5 +29,14 @@ public class StartTests(AppFixture app)
         screen = phone.Execute("type PasswordEntry jetty-pass-1");
         Assert.Contains("Button #ContinueButton \"Continue\"", screen);
         phone.Stop();
+    }
+
+    [Fact]
+    public void LocalDB_HasItsTablesOnceConstructed()
+    {
+        App.DB.DropDBTable<UserSetting>();
+        var db = new LocalDB();
+        Assert.Empty(db.GetConnection().Table<UserSetting>().ToList());
+        Assert.Equal("DBOK", db.LastErrorMessage);
     }
 }

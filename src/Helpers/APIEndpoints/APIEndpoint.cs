@@ -45,7 +45,7 @@ public class APIEndpoint
 
         foreach (APIParameter param in Parameters)
         {
-            if (param.Name == name)
+            if (param.Name == name && !param.IsNameless)
             {
                 param.Value = newValue;
                 param.DefaultValue = newDefault;

@@ -19,7 +19,7 @@ public class UserSetting : BaseDBEntity
         set => UserIDString = value.ToString();
     }
 
-    public string UserIDString { get; set; } = Guid.Empty.ToString();
+    public string UserIDString { get; set; } = "0";
     
     [Ignore] public bool AutoSave
     {

@@ -23,7 +23,7 @@ public enum DBDownloadType
     IncidentCache = 40,  // ==> API: /devicecache/incident
     PeriodCache = 50,    // ==> API: /devicecache/period
 
-    MasterDBClientCode = 50, // ==> API: /master/client-code
+    MasterDBClientCode = 60, // ==> API: /master/client-code
 
     #region API: Core Cache(API Response Endpoint name will default to Core:[UploadType enum name],...)
 

@@ -59,11 +59,11 @@ namespace Jetty_Mobile.Services.HttpRequestor
             string tokenString;
             if (AppSettings.IsJWT == true)
             {
-                tokenString = "Bearer " + AppSettings.AccessToken;    // Send a JWT based token
+                tokenString = "Bearer " + _accessToken;    // Send a JWT based token
             }
             else
             {
-                tokenString = "Basic " + AppSettings.AccessToken;
+                tokenString = "Basic " + _accessToken;
             }
 
             _request.Headers.Add("Authorization", tokenString);
@@ -141,7 +141,7 @@ namespace Jetty_Mobile.Services.HttpRequestor
 
                         if (typeof(T) == typeof(ResultObject))
                         {
-                            retVal = await DeserializeResponseAsync<T>(response, content);
+                            retVal = JsonConvert.DeserializeObject<T>(content);
                         }
                         else
                         {

@@ -87,6 +87,7 @@ namespace Jetty_Mobile.ViewModels.Login
             {
                 SetValue(ref _domainStatus, value);
                 OnPropertyChanged(nameof(DomainIsValid));
+                OnPropertyChanged(nameof(CanLogin));
                 OnPropertyChanged(nameof(LoginInfoIsVisible));
                 OnPropertyChanged(nameof(LoginInfoTranslationY));
             }

@@ -44,6 +44,5 @@ public class LoginRequestModel
     public void StartLoginAttempt(bool isJWT=false)
     {
         AppSettings.StartLoginAttempt(this, isJWT);
-        SetTestAccountAccessToken();
     }
 }

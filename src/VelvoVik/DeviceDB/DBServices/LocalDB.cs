@@ -46,7 +46,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
                     _aconn = new SQLiteAsyncConnection(DeviceDBConstants.DatabasePath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex, storeDateTimeAsTicks: true);
 
                     // Init database with appropriate tables.
-                    InitDB();
+                    Task.Run(InitDB).Wait();
                 }
             }
             catch (Exception ex)
@@ -77,7 +77,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
         /// <summary>
         /// This method initializes the local database with appropriate system tables.
         /// </summary>
-        private async void InitDB()
+        private async Task InitDB()
         {
             try
             {
@@ -309,6 +309,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
             catch (Exception ex)
             {
                 ErrLog.Log(ex);
+                LastErrorMessage = "LocalDB: " + ex.Message;
 
                success = false;
             }
@@ -368,6 +369,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
             catch (Exception ex)
             {
                 ErrLog.Log(ex);
+                LastErrorMessage = "LocalDB: " + ex.Message;
 
                 success = false;
             }

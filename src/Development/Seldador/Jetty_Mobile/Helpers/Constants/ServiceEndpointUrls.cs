@@ -167,7 +167,7 @@ namespace Jetty_Mobile.Helpers.Constants
         /// <summary>
         /// The method (GET/POST) to use this API
         /// </summary>
-        public static APIEndpoint UpdatePlanOrGuide { get; } = new APIEndpoint(BaseWordpressAddress, "plans-and-guides");
+        public static APIEndpoint UpdatePlanOrGuide { get; } = new APIEndpoint(BaseJettyAddress, "plans-and-guides");
 
         #endregion
 
@@ -273,7 +273,8 @@ namespace Jetty_Mobile.Helpers.Constants
         /// <summary>
         /// The method (GET/POST) to use this API
         /// </summary>
-        public static APIEndpoint DeleteInquiry { get; } = new APIEndpoint(BaseJettyAddress, "DeleteInquiry");
+        public static APIEndpoint DeleteInquiry { get; } = new APIEndpoint(BaseJettyAddress, "inquiries")
+            .SetDefaultParam("force", true);
 
         /// <summary>
         /// The method (GET/POST) to use this API

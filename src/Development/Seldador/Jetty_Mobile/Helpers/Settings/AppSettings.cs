@@ -2,6 +2,7 @@ using Autofac;
 using static Jetty_Mobile.DeviceDB.LocalTables;
 using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Models.Login;
+using Jetty_Mobile.Services.HttpRequestor;
 using Jetty_Mobile.Services.Users;
 
 namespace Jetty_Mobile.Helpers.Settings
@@ -73,8 +74,8 @@ namespace Jetty_Mobile.Helpers.Settings
 
         public static string AccessToken
         {
-            get { return _settings.Get(nameof(AccessToken), string.Empty); }
-            set { _settings.Set(nameof(AccessToken), value); }
+            get { return SecureStorage.Default.GetAsync(nameof(AccessToken)).GetAwaiter().GetResult() ?? string.Empty; }
+            set { SecureStorage.Default.SetAsync(nameof(AccessToken), value).GetAwaiter().GetResult(); }
         }
 
         public static string Biometrics1
@@ -195,6 +196,7 @@ namespace Jetty_Mobile.Helpers.Settings
             loginStatus.DomainName = CurrentDomain;
 
             AccessToken = loginStatus.LoginResult.token;
+            App.Container.Resolve<IHttpRequester>().SetToken(AccessToken);
             IsJWT = true;
 
             IsLoggedIn = true;//The order matters here.  CurrentDomain needs to be assigned before this else the _settings object will break during initial startup!
