@@ -1,5 +1,9 @@
 using System.Text.Json.Nodes;
+using Autofac;
 using Jetty_Mobile.Helpers.Settings;
+using Jetty_Mobile.Resources.Localization;
+using Jetty_Mobile.Services.Inquiry;
+using Jetty_Mobile.ViewModels.Inquiry;
 using JettyServer;
 using PhoneHost;
 
@@ -193,6 +197,43 @@ public class InquiryTests(AppFixture app)
         var screen = phone.Execute("tap save_icon_android");
         Assert.DoesNotContain("[save_icon_android]", screen);
         Assert.Equal(("Hold", 0), (Saved(inquiry).InquiryStatus, Saved(inquiry).Owner));
+        phone.Stop();
+    }
+
+    [Fact]
+    public async Task Save_NewInquiry_IsCreatedOnTheServer()
+    {
+        var key = NewKey();
+        var phone = app.NewPhone();
+        phone.Start();
+        app.LogIn(phone);
+        var viewModel = new InquiryDetailPageViewModel(null);
+        viewModel.EditItem.title = key;
+        Assert.Equal(AppStrings.SaveData_Ok, await viewModel.SaveData());
+        lock (app.Store.Sync)
+            Assert.Single(app.Store.Posts, p => p.Type == "inquiries" && p.Title == key);
+        phone.Stop();
+    }
+
+    [Fact]
+    public void Categories_ARefreshThatFails_KeepsTheCachedOnes()
+    {
+        var inquiry = NewInquiry(NewKey());
+        var phone = OpenList(inquiry.Title);
+        var domain = AppSettings.CurrentDomain;
+        AppSettings.CurrentDomain = "localhost:1/jetty.site";   // the site can't be reached
+        try
+        {
+            App.Container.Resolve<IInquiryService>().DownloadInquiryCategoryList().GetAwaiter().GetResult();
+        }
+        finally
+        {
+            AppSettings.CurrentDomain = domain;
+        }
+        phone.Execute("pick ItemListView 1");
+        var screen = phone.Execute("pick JettyTabView 3");
+        Assert.Contains("JettyCheckbox [x]\n    JettyLabel \"Resident\"", screen);
+        Assert.Contains("JettyLabel \"Media\"", screen);
         phone.Stop();
     }
 

@@ -19,8 +19,8 @@ public class NewsFeedTests
         // 60 older mentions of the site's profile 701: 64 in all, so a first page of 50 and a second of 14
         var older = Enumerable.Range(1, 60).Select(i => new JsonObject
         {
-            ["externalId"] = $"feed-test-{i}", ["title"] = $"Feed test story {i:00}", ["description"] = "Older coverage.",
-            ["author"] = "Feed Desk", ["url"] = $"https://feed-test.example/{i}", ["searchProfileId"] = 701,
+            ["externalId"] = $"feed-test-{i}", ["title"] = $"Feed test story {i:00}", ["description"] = "Older coverage of <b>the dam</b>.",
+            ["author"] = "Feed Desk <desk@feed-test.example>", ["url"] = $"https://feed-test.example/{i}", ["searchProfileId"] = 701,
             ["mediaType"] = "Articles", ["sentiment"] = "neutral", ["published"] = new DateTime(2020, 1, 1).AddDays(-i).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'"),
         }).ToList();
         lock (app.Store.Sync)
@@ -40,6 +40,8 @@ public class NewsFeedTests
             Assert.DoesNotContain("data-media-type='Twitter'", screen);     // the app doesn't ask for Twitter
             Assert.DoesNotContain("Neighbouring town news", screen);          // another site's profile
             Assert.Contains("Feed test story 46", screen);
+            Assert.Contains("<div class='feed-info'>Feed Desk &lt;desk@feed-test.example&gt; - ", screen);   // texts shown as text
+            Assert.Contains("<div class='feed-description'>Older coverage of &lt;b&gt;the dam&lt;/b&gt;.</div>", screen);
             Assert.DoesNotContain("Feed test story 47", screen);
             Assert.Contains("Button \"Load More Items\"", screen);
 

@@ -186,12 +186,14 @@ namespace Jetty_Mobile.Services.Inquiry
 
             try
             {
-                InquiryCategories.ClearTableContents();
-
                 string url = ServiceEndpointUrls.GetInquiryCategoryList.GetURL(true);
                 list = await _httpRequester.GetAsync<List<CategoryModel>>(url);
 
-                InquiryCategories.SaveDownloadedItems(list);
+                if (list != null)
+                {
+                    InquiryCategories.ClearTableContents();
+                    InquiryCategories.SaveDownloadedItems(list);
+                }
             }
             catch (Exception ex)
             {

@@ -55,7 +55,7 @@ namespace Jetty_Mobile.Services.NewsFeed
             catch (Exception ex)
             {                
                 string thisFile = new System.Diagnostics.StackTrace(true).GetFrame(0).GetFileName();
-                string thisMethod = new System.Diagnostics.StackTrace(true).GetFrame(0).GetMethod().Name;
+                string thisMethod = nameof(GetNewsFeedList);
                 ErrLog.Log(thisFile, thisMethod, ex);
             }
 
@@ -80,7 +80,7 @@ namespace Jetty_Mobile.Services.NewsFeed
             catch (Exception ex)
             {
                 string thisFile = new System.Diagnostics.StackTrace(true).GetFrame(0).GetFileName();
-                string thisMethod = new System.Diagnostics.StackTrace(true).GetFrame(0).GetMethod().Name;
+                string thisMethod = nameof(GetMediaMonitorSettings);
                 ErrLog.Log(thisFile, thisMethod, ex);
             }
             return (retVal == null ? new MediaMonitorSettingsModel() : retVal);

@@ -43,7 +43,7 @@ namespace Jetty_Mobile.ViewModels.Notes
 
         public override string GetRichTextContent()
         {
-            return EditItem.content.raw!;
+            return EditItem.content?.raw!;
         }
 
         public override void SetRichTextContent(string html)

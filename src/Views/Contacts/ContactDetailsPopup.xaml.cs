@@ -48,8 +48,9 @@ public partial class ContactDetailsPopup : JettyPopupPage
                 await Email.Default.ComposeAsync(message);
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            ErrLog.Log(ex);
         }
     }
 
@@ -62,8 +63,9 @@ public partial class ContactDetailsPopup : JettyPopupPage
                 PhoneDialer.Default.Open(_viewModel.SavedItem.phone);
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            ErrLog.Log(ex);
         }
     }
 

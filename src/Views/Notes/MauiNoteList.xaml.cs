@@ -337,9 +337,10 @@ public partial class MauiNoteList : JettyContentPage
                 await DeleteSelectedItem();
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-            return;
+            await HidePleaseWait("MauiNoteList OnItemDelete");
+            await App.DisplayAlert("OnItemDelete Error", ex.Message, "OK");
         }
     }
 

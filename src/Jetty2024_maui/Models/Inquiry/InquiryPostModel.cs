@@ -63,7 +63,7 @@ namespace Jetty_Mobile.Models.Inquiry
 			this.activities = sourceData.activities;
 
 			this.followers = new List<int>();
-			foreach (UserModel model in sourceData.followers)
+			foreach (UserModel model in sourceData.followers ?? new List<UserModel>())
             {
 				this.followers.Add(model.id);
             }

@@ -1,3 +1,4 @@
+using System.Net;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.ViewModels;
@@ -172,18 +173,18 @@ public class NewsFeedModel
                         break;
 
                     default:
-                        bool isTikTok = mediaType.ToLower().Equals("tiktok");
+                        bool isTikTok = "tiktok".Equals(mediaType?.ToLower());
                         output = ExternalNewsFeed.SocialMediaIslandHtml
                             .Replace("{0}", string.IsNullOrEmpty(mediaUrl) || isTikTok
                                 ? ExternalNewsFeed.NoImage 
-                                : string.Format(ExternalNewsFeed.MediaImageDiv, mediaUrl))
-                            .Replace("{1}", author)
+                                : string.Format(ExternalNewsFeed.MediaImageDiv, WebUtility.HtmlEncode(mediaUrl)))
+                            .Replace("{1}", WebUtility.HtmlEncode(author))
                             .Replace("{2}", published.ToString())
-                            .Replace("{3}", url)
-                            .Replace("{4}", string.IsNullOrEmpty(title) ? string.Empty : title)
-                            .Replace("{5}", description)
-                            .Replace("{6}", sentiment)
-                            .Replace("{7}", mediaType)
+                            .Replace("{3}", WebUtility.HtmlEncode(url))
+                            .Replace("{4}", string.IsNullOrEmpty(title) ? string.Empty : WebUtility.HtmlEncode(title))
+                            .Replace("{5}", WebUtility.HtmlEncode(description))
+                            .Replace("{6}", WebUtility.HtmlEncode(sentiment))
+                            .Replace("{7}", WebUtility.HtmlEncode(mediaType))
                             .Replace("{8}", (!string.IsNullOrEmpty(mediaUrl) && !isTikTok).ToString());
                         break;
                 }
