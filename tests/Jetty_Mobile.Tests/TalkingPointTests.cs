@@ -192,6 +192,81 @@ public class TalkingPointTests(AppFixture app)
         phone.Stop();
     }
 
+    // Refreshing the category popup without a connection keeps the stored categories.
+    [Fact]
+    public void CategoryPopupRefreshedWithoutConnectionKeepsTheCategories()
+    {
+        var phone = OpenList();
+        phone.Execute("tap Add");
+        phone.Execute("tap EntryPicker");
+        var domain = Jetty_Mobile.Helpers.Settings.AppSettings.CurrentDomain;
+        Jetty_Mobile.Helpers.Settings.AppSettings.CurrentDomain = "localhost:1/jetty.site";
+        string screen;
+        try
+        {
+            screen = phone.Execute("refresh ItemListView");
+        }
+        finally
+        {
+            Jetty_Mobile.Helpers.Settings.AppSettings.CurrentDomain = domain;
+        }
+        Assert.Contains("== MauiTPCategoryPopup", screen);
+        Assert.Contains("• Public Safety", screen);
+        phone.Execute("tap back_icon_android");
+        phone.Stop();
+    }
+
+    // Cancel tapped while Ok still saves a new category: the popup takes the first answer and closes once, with no error.
+    [Fact]
+    public void CategoryAddPopupTakesTheFirstAnswerOnly()
+    {
+        var phone = OpenList();
+        phone.Execute("tap Add");
+        phone.Execute("tap EntryPicker");
+        phone.Execute("tap add_icon_android");
+        phone.Execute("type CategoryText Parks 8c5e");
+        IEnumerable<object> All(object e) => new[] { e }.Concat(e is Microsoft.Maui.IVisualTreeElement t ? t.GetVisualChildren().SelectMany(All) : []);
+        var buttons = All(phone.CurrentPage).OfType<Microsoft.Maui.Controls.Button>().ToList();
+        var errors = new StringWriter();
+        var stderr = Console.Error;
+        Console.SetError(errors);
+        string screen;
+        try
+        {
+            Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(() =>
+            {
+                buttons.Single(b => b.Text == "Ok").SendClicked();
+                buttons.Single(b => b.Text == "Cancel").SendClicked();
+            });
+            screen = phone.Execute("show");
+        }
+        finally
+        {
+            Console.SetError(stderr);
+            lock (app.Store.Sync)
+                app.Store.Terms.RemoveAll(t => t.Name == "Parks 8c5e");   // the other tests pick categories by their place
+        }
+        Assert.DoesNotContain("[app exception]", errors.ToString());
+        Assert.Contains("== MauiTPCategoryPopup", screen);
+        phone.Execute("tap back_icon_android");
+        phone.Stop();
+    }
+
+    // A sub list deletes the talking point it is given, whichever row is selected.
+    [Fact]
+    public async Task SubListDeletesTheGivenTalkingPoint()
+    {
+        var phone = OpenList();
+        Create(phone, "TP selected 6d1a", "<p>6d1a selected</p>");
+        Create(phone, "TP deleted 6d1a", "<p>6d1a deleted</p>");
+        var ids = (await ServerSearch("6d1a")).ToDictionary(Title, tp => tp.GetProperty("id").GetInt32());
+        var viewModel = new Jetty_Mobile.ViewModels.TalkingPoints.TalkingPointSubListPageViewModel();
+        viewModel.SetSelectedItem(new Jetty_Mobile.Models.TalkingPoints.TalkingPointModel { id = ids["TP selected 6d1a"] });
+        Assert.True(await viewModel.DeleteItem(new Jetty_Mobile.Models.TalkingPoints.TalkingPointModel { id = ids["TP deleted 6d1a"] }));
+        Assert.Equal("TP selected 6d1a", Title(Assert.Single(await ServerSearch("6d1a"))));
+        phone.Stop();
+    }
+
     [Fact]
     public void PickedTalkingPointIsAppendedToARichTextEditor()
     {

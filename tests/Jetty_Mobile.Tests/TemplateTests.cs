@@ -228,6 +228,30 @@ public class TemplateTests(AppFixture app)
         }
     }
 
+    // Refreshing the parent popup without a connection keeps the stored parents.
+    [Fact]
+    public void ParentPopup_RefreshWithoutConnection_KeepsTheStoredParents()
+    {
+        var phone = OpenTemplates();
+        phone.Execute("tap Add");
+        phone.Execute("tap Parent category (optional)");
+        var domain = AppSettings.CurrentDomain;
+        AppSettings.CurrentDomain = "localhost:1/jetty.site";
+        string screen;
+        try
+        {
+            screen = phone.Execute("refresh ItemListView");
+        }
+        finally
+        {
+            AppSettings.CurrentDomain = domain;
+        }
+        Assert.Contains("== MauiTemplateParentPopup", screen);
+        Assert.Contains("Press releases", screen);
+        phone.Execute("tap back_icon_android");
+        phone.Stop();
+    }
+
     [Fact]
     public void Create_AtTopAndInsideTheOpenFolder_StoredAndInTheParentTable()
     {

@@ -330,11 +330,10 @@ namespace Jetty_Mobile.Services.TalkingPoints
         {
             try
             {
-                LocalTables.TalkingPointCategories.ClearTableContents();
-
                 var list = await LoadCompleteCategoryList();
                 Helpers.Settings.AppSettings.AreTalkingPointsAvailable = list.Count() > 0;
 
+                LocalTables.TalkingPointCategories.ClearTableContents();
                 LocalTables.TalkingPointCategories.SaveDownloadedItems(list);
                 return list;
             }
@@ -368,12 +367,17 @@ namespace Jetty_Mobile.Services.TalkingPoints
                         returnedItems = list.Count;
                         pageNumber++;
                     }
+                    else
+                    {
+                        throw new HttpRequestException(HttpUtil.LastResponseErrorMessage);
+                    }
                 }
                 while (take == returnedItems);
             }
             catch (Exception ex)
             {
                 ErrLog.Log(ex);
+                throw;
             }
             return allCategories;
         }

@@ -98,6 +98,7 @@ namespace Jetty_Mobile.Services.Templates
             catch (Exception ex)
             {
                 ErrLog.Log(ex, "TemplateService.cs", nameof(GetTemplateList));
+                list = null;
             }
             return list;
         }
@@ -180,13 +181,14 @@ namespace Jetty_Mobile.Services.Templates
 
             try
             {
-                TemplateParents.ClearTableContents();
-
                 do
                 {
                     IEnumerable<TemplateModel> rawList = await GetTemplateList(skipCount, take);
                     if (rawList == null)
                     {
+                        // past the last full page the server answers rest_post_invalid_page_number; any other failure keeps the stored list
+                        if (skipCount == 0 || HttpUtil.GetLastErrorDetails().code != "rest_post_invalid_page_number")
+                            throw new HttpRequestException(HttpUtil.LastResponseErrorMessage);
                         moreItems = false;
                     }
                     else
@@ -197,6 +199,7 @@ namespace Jetty_Mobile.Services.Templates
                     }
                 } while (moreItems == true);
 
+                TemplateParents.ClearTableContents();
                 TemplateParents.SaveDownloadedItems(list);
             }
             catch (Exception ex)

@@ -187,6 +187,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
             catch (Exception ex)
             {
                 ErrLog.Log(ex);
+                IsLoadingData = false;
             }
         }
 
@@ -238,6 +239,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
             catch (Exception ex)
             {
                 ErrLog.Log(ex);
+                IsLoadingData = false;
             }
         }
 

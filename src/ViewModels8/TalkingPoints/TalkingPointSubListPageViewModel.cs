@@ -86,7 +86,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
         /// </returns>
         public override async Task<bool> DeleteItem(TalkingPointModel deletedItem)
         {
-            bool success = await _talkingPointService.DeleteTalkingPoint(SelectedItem);
+            bool success = await _talkingPointService.DeleteTalkingPoint(deletedItem);
 
             return success;
         }

@@ -160,8 +160,10 @@ public partial class MauiTemplateList : JettyContentPage
                 await DeleteSelectedItem(sender, e);
             }
         }
-        catch (Exception)
+        catch (Exception ex)
 		{
+            await HidePleaseWait("MauiTemplateList OnItemDelete");
+            await App.DisplayAlert(AppStrings.Title_DeleteError, ex.Message, AppStrings.Button_OK);
             return;
 		}
     }

@@ -54,7 +54,7 @@ public partial class TemplateSelectPopup : JettyPopupPage
                 _viewModel.SearchBarText = _templateFilter;
             _viewModel.ParentTemplate = _stack.Pop();
             ShowPleaseWait();
-            UpdateBreadcrumbList();
+            UpdateBreadcrumbList(_viewModel.ParentTemplate);
             LoadItemList();
         }
         else
@@ -68,7 +68,7 @@ public partial class TemplateSelectPopup : JettyPopupPage
     void UpdateBreadcrumbList(TemplateModel? currentItem = null)
     {
         var trail = "Templates";
-        foreach (var t in _stack)
+        foreach (var t in _stack.Reverse())
         {
             if(!string.IsNullOrEmpty(t.titleText))
                 trail = trail + ">" + t.titleText;

@@ -38,8 +38,8 @@ public partial class TalkingPointCategoryAddPopup : JettyPopupPage
             Text = string.Empty,
             UserSelectionResult = SaveDataResponse.Cancel
         };
-        _tcs.SetResult(thisResult);
-        CloseMe();
+        if (_tcs.TrySetResult(thisResult))
+            CloseMe();
     }
 
     protected async void OnOkButtonClicked(object sender, EventArgs args)
@@ -72,8 +72,8 @@ public partial class TalkingPointCategoryAddPopup : JettyPopupPage
         
         await HidePleaseWait("TalkingPointCategoryPopup OnOkButtonCliked");
 
-        _tcs.SetResult(thisResult);
-        CloseMe();
+        if (_tcs.TrySetResult(thisResult))
+            CloseMe();
     }
 
     public Task<PopupTextBoxResult> GetResponse()

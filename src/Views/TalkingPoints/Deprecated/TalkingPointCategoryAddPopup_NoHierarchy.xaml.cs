@@ -15,15 +15,15 @@ public partial class TalkingPointCategoryAddPopup_NoHierarchy : JettyPopupPage
     protected virtual void OnCancelButtonClicked(object sender, EventArgs args)
     {
         PopupTextBoxResult result = new PopupTextBoxResult { Text = string.Empty, UserSelectionResult = SaveDataResponse.Cancel };
-        _tcs.SetResult(result);
-        CloseMe();
+        if (_tcs.TrySetResult(result))
+            CloseMe();
     }
 
     protected virtual void OnOkButtonClicked(object sender, EventArgs args)
     {
         PopupTextBoxResult result = new PopupTextBoxResult { Text = CategoryText.Text, UserSelectionResult = SaveDataResponse.Yes };
-        _tcs.SetResult(result);
-        CloseMe();
+        if (_tcs.TrySetResult(result))
+            CloseMe();
     }
 
     public Task<PopupTextBoxResult> GetResponse()

@@ -76,6 +76,8 @@ public partial class TalkingPointDetailPage_NoHierarchy : BaseDetailPage<Talking
         catch (Exception ex)
         {
             string error = ex.Message;
+            HidePleaseWait("");
+            await App.DisplayAlert("Save Error", error, "OK");
         }
     }
 
@@ -112,7 +114,8 @@ public partial class TalkingPointDetailPage_NoHierarchy : BaseDetailPage<Talking
                 MaximumHeightRequest = 32,
                 MaximumWidthRequest = 32,
                 Aspect = Aspect.Center,
-                AutomationId = newCategory.id.ToString()
+                AutomationId = newCategory.id.ToString(),
+                BindingContext = newCategory
             };
 
             newDelButton.Clicked += OnCategoryDeleteClicked;

@@ -59,7 +59,7 @@ public partial class TalkingPointCategorySelectionPopup : JettyPopupPage
     }
 
     /// Handle our background tasks here
-    async void DownloadList()
+    async Task DownloadList()
     {
         await _viewModel.DownloadList();
 
@@ -85,7 +85,7 @@ public partial class TalkingPointCategorySelectionPopup : JettyPopupPage
 
                 ShowPleaseWait();
 
-                DownloadList();
+                await DownloadList();
 
                 HidePleaseWait();
 
