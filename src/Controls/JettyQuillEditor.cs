@@ -189,13 +189,8 @@ public partial class JettyQuillEditor : ContentView
 
         try
         {
-            // Get the current HTML content
-            string content = await GetHtml();
-
-            var contentStart = index == 0 ? "" : content.Substring(0, index);
-            var i = index + length;
-            var contentEnd = i >= content.Length ? "" : content.Substring(i, content.Length - i);
-            content = contentStart + htmlContent + contentEnd;
+            // The index and length are Quill text positions (not offsets into the HTML markup)
+            string content = htmlContent;
 
             content = HtmlUtil.PrepairHTML(content, "600");
             content = HtmlUtil.JavascriptStringEncode(content);
@@ -204,8 +199,9 @@ public partial class JettyQuillEditor : ContentView
                 {
                     try
                     {
-                        // This static call will completely replace the contents of the editor..
-                        await QuillEditor.EvaluateJavaScriptAsync("quill.root.innerHTML = `" + content + "`");
+                        // Replace the selected text with the HTML at the text position
+                        await QuillEditor.EvaluateJavaScriptAsync($"quill.deleteText({index}, {length}, 'api')");
+                        await QuillEditor.EvaluateJavaScriptAsync($"quill.clipboard.dangerouslyPasteHTML({index}, `{content}`, 'api')");
                     }
                     catch (Exception ex)
                     {
@@ -868,7 +864,7 @@ public partial class JettyQuillEditor : ContentView
                     {
                         if (message.Contains("~"))
                         {
-                            string[] parts = message.Split('~');
+                            string[] parts = message.Split('~', 4);
 
                             switch (parts[0])
                             {

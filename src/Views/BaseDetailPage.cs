@@ -260,6 +260,9 @@ public abstract class BaseDetailPage<TModel, TViewModel> : JettyContentPage wher
                 }
                 else
                 {
+                    _viewModel.ApplyDataChanges();
+                    _dataWasSaved = true;
+                    UpdateToolbar();
                     OpenSideMenu();
                 }
             }
@@ -292,9 +295,9 @@ public abstract class BaseDetailPage<TModel, TViewModel> : JettyContentPage wher
                 }
                 else
                 {
-                    // send notification so that the main page list can update with changes
-                    _messenger.Send(new DataUpdatedNotification<TModel>(_viewModel.SavedItem), this);
+                    // CloseMe sends the notification so that the main page list can update with changes
                     _dataWasSaved = true;
+                    await HidePleaseWait("BaseDetailPage SaveAndClose Data Saved");
                     CloseMe();
                 }
             }

@@ -178,6 +178,35 @@ public class NoteTests(AppFixture app)
         screen = phone.Execute("tap Yes");
         Assert.StartsWith("== MauiNoteList", screen);
         Assert.Equal($"Opened {word}", (string)Note(id)["title"]["raw"]);
+
+        // saved on the way to the side menu: the page counts as saved
+        phone.Execute("pick ItemListView 1");
+        phone.Execute("type QuillEditor <p>Third draft.</p>");
+        Assert.Contains("== SaveChangesPopup", phone.Execute("tap menu"));
+        Assert.StartsWith("== MauiSideMenu", phone.Execute("tap Yes"));
+        Assert.Contains("<p>Third draft.</p>", (string)Note(id)["content"]["raw"]);
+        screen = phone.Execute("tap menu");
+        Assert.StartsWith("== NoteDetailPage", screen);
+        Assert.Contains("toolbar: [menu]\n", screen);
+        phone.Stop();
+    }
+
+    [Fact]
+    public void OpenANote_TheEditorGetsItsLineBreaks_AHeadingAfterATableStaysAHeading()
+    {
+        var word = Guid.NewGuid().ToString("N");
+        AddNote($"Layout {word}", "publish", "First line\r\nSecond line\r\n<table><tr><td>Cell</td></tr></table><h2>Agenda</h2>");
+        var phone = app.NewPhone();
+        phone.Start();
+        app.LogIn(phone);
+        phone.Execute("tap Notes");
+        phone.Execute("pick noteTabView 2");
+        phone.Execute("type AutoSearchBar " + word);
+        phone.Execute("enter AutoSearchBar");
+        var screen = phone.Execute("pick ItemListView 1");
+        // the body as the app hands it to the page's script: a line break is written \n there
+        Assert.Contains(@"First line\nSecond line", screen);
+        Assert.Contains("</table><h2>Agenda</h2>", screen);
         phone.Stop();
     }
 
@@ -204,8 +233,8 @@ public class NoteTests(AppFixture app)
     }
 
     // A note by mark (another user), as the server holds it.
-    private int AddNote(string title, string status) => (int)ChecklistTests.Rest(app, HttpMethod.Post, "jetty/vbeta1/status_board",
-        new JsonObject { ["title"] = title, ["content"] = "<p>First draft.</p>", ["status"] = status }.ToJsonString(), "mark", "jetty-pass-2")["id"];
+    private int AddNote(string title, string status, string content = "<p>First draft.</p>") => (int)ChecklistTests.Rest(app, HttpMethod.Post, "jetty/vbeta1/status_board",
+        new JsonObject { ["title"] = title, ["content"] = content, ["status"] = status }.ToJsonString(), "mark", "jetty-pass-2")["id"];
 
     private JsonNode Note(int id) => ChecklistTests.Rest(app, HttpMethod.Get, $"jetty/vbeta1/status_board/{id}?context=edit");
 

@@ -7,6 +7,8 @@ using Jetty_Mobile.Models.Posts;
 using Jetty_Mobile.Services.HttpRequestor;
 using Jetty_Mobile.Services.Posts;
 using Jetty_Mobile.Services.Tags;
+using Jetty_Mobile.Views.Common;
+using Microsoft.Maui.ApplicationModel;
 using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
@@ -16,6 +18,24 @@ namespace Jetty_Mobile.Tests;
 public class PostTests(AppFixture app)
 {
     private static IPostService Posts => App.Container.Resolve<IPostService>();
+
+    // The post page waits inside the list's wait (opening a post): the please-wait stays until the outer wait ends.
+    [Fact]
+    public void PleaseWait_InsideAnotherWait_StaysUntilTheOuterOneEnds()
+    {
+        var phone = app.NewPhone();
+        phone.Start();
+        MainThread.BeginInvokeOnMainThread(async () =>
+        {
+            await WaitNotificationManager.ShowPleaseWait("outer");
+            await WaitNotificationManager.ShowPleaseWait("inner");
+            await WaitNotificationManager.HidePleaseWait("inner");
+        });
+        Assert.StartsWith("== PleaseWaitPopup", phone.Execute("show"));
+        MainThread.BeginInvokeOnMainThread(async () => await WaitNotificationManager.HidePleaseWait("outer"));
+        Assert.StartsWith("== LoginPage", phone.Execute("show"));
+        phone.Stop();
+    }
 
     private Phone OpenPosts()
     {

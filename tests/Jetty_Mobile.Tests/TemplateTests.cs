@@ -175,6 +175,32 @@ public class TemplateTests(AppFixture app)
     }
 
     [Fact]
+    public void Edit_AfterTheAppWasAway_TheEditorStillMakesRoomForTheKeyboard()
+    {
+        var key = NewKey();
+        AddTemplate($"{key} memo", 0, "<p>Body</p>");
+        try
+        {
+            var phone = OpenTemplates(key + " memo");
+            phone.Execute("pick ItemListView 1");
+            var web = ((Jetty_Mobile.Views.Templates.TemplateDetailPage)phone.CurrentPage).RichTextEditor.FindByName<HybridWebView>("QuillEditor");
+            MainThread.BeginInvokeOnMainThread(() => Application.Current.SendSleep());
+            phone.Execute("show");
+            App.IsSoftKeyboardOpen = true;
+            MainThread.BeginInvokeOnMainThread(() => Application.Current.SendResume());
+            for (var i = 0; i < 20 && !web.EvaluatedScripts.Contains("setEditorHeight('25%')"); i++)
+                phone.Execute("show");
+            Assert.Contains("setEditorHeight('25%')", web.EvaluatedScripts);
+            phone.Stop();
+        }
+        finally
+        {
+            App.IsSoftKeyboardOpen = false;
+            Remove(key);
+        }
+    }
+
+    [Fact]
     public void Leaving_InAFolder_WithChangesAsks_YesSaves_AutoSaveSavesWithoutAsking_UndoRestores()
     {
         var key = NewKey();
@@ -297,6 +323,8 @@ public class TemplateTests(AppFixture app)
         var first = AddTemplate($"{key} first", folder.Id, "<p>First body</p>");
         var second = AddTemplate($"{key} second", folder.Id, "<p>Second body</p>");
         AddTemplate($"{key} top", 0, "<p>Top body</p>");
+        AddTemplate($"{key} lists", 0, "<ul><li>Milk</li></ul><ol><li>a</li><li>b</li><li>c</li><li>d</li><li>e</li><li>f</li><li>g</li></ol><ul><li>Eggs</li></ul>");
+        AddTemplate($"{key} open list", 0, "<ol><li>Open</li><li>Shut");
         try
         {
             var phone = OpenTemplates(key);
@@ -317,6 +345,11 @@ public class TemplateTests(AppFixture app)
             phone.Execute("back");
             screen = phone.Execute($"hold {key} top");
             Assert.Contains($"device: Share.Request \"Share {key} top\"", screen);
+            // the shared text numbers an ordered list's items only, a list left open too
+            screen = phone.Execute($"hold {key} lists");
+            Assert.Contains("* Milk\n1. a\n2. b\n3. c\n4. d\n5. e\n6. f\n7. g\n* Eggs", screen);
+            screen = phone.Execute($"hold {key} open list");
+            Assert.Contains($"device: Share.Request \"Share {key} open list\" 1. Open\n2. Shut", screen);
             phone.Stop();
         }
         finally

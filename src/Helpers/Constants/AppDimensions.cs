@@ -92,7 +92,7 @@ namespace Jetty_Mobile.Helpers.Constants
         public static double PopupHeaderBackIconSize { get; } = App.IsAndroidDevice ? 20 : 25;
         public static double PopupHeaderHeight => ToolbarHeight;
         public static Thickness PopupHeaderPadding => new(0, 0, 0, 0);
-        public static double PopupHeaderTitleFontSize { get; } = PageTitleFontSize;
+        public static double PopupHeaderTitleFontSize => PageTitleFontSize;
         public static Thickness PopupHeaderTitleMargin { get; } = new(0, 0, 0, 0);
 
         public static double PopupBorderWidth { get; } = 2;

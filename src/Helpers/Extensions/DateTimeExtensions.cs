@@ -6,7 +6,7 @@ namespace Jetty_Mobile.Helpers.Extensions
     public static class DateTimeExtensions
     {
 
-        private static DateTime _unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
+        private static DateTime _unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         public static string ToTimeZoneAbbreviation(this DateTime dateTime, TimeZoneLocation location = TimeZoneLocation.NorthAmerica)
         {
             var abbr = dateTime.ToString("zzz");
@@ -636,7 +636,7 @@ namespace Jetty_Mobile.Helpers.Extensions
             {
                 result = "just now";
             }
-            else if (timeSpan.TotalSeconds <= 60)
+            else if (timeSpan.TotalSeconds < 60)
             {
                 result = StringUtil.SingularOrPlural(timeSpan.Seconds, "a second ago", "{0} seconds ago");
             }
@@ -677,7 +677,7 @@ namespace Jetty_Mobile.Helpers.Extensions
         public static long ToUnixTimeSeconds(this DateTime dateTime)
         {
 
-            long unixTimestamp = Convert.ToInt64((dateTime - _unixEpoch).TotalSeconds);
+            long unixTimestamp = Convert.ToInt64((dateTime.ToUniversalTime() - _unixEpoch).TotalSeconds);
             return unixTimestamp;
 
         }

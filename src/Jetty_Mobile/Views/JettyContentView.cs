@@ -152,6 +152,7 @@ namespace Jetty_Mobile.Views
 
             try
             {
+#if ANDROID
                 // Get a copy of the platform's current activity
                 Android.App.Activity activity = Platform.CurrentActivity;
 
@@ -161,6 +162,7 @@ namespace Jetty_Mobile.Views
                     // Hide the keyboard
                     activity.HideKeyboard(activity.CurrentFocus);
                 }
+#endif
             }
             catch (Exception e2)
             {

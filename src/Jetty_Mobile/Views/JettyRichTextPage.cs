@@ -128,6 +128,27 @@ namespace Jetty_Mobile.Views
         }
 
         /// <summary>
+        /// Called when the page is about to appear.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            // Restart the timer disabled when the page disappeared
+            if (KeyboardEventTimer == null)
+            {
+                KeyboardEventTimer = new Timer
+                (
+                    _ => KeyboardTimerCallback(),
+                    null,
+                    TimeSpan.Zero,
+                    TimeSpan.FromMilliseconds(5000)
+                );
+            }
+
+            // Complete the process
+            base.OnAppearing();
+        }
+
+        /// <summary>
         /// Called when the page is about to disappear.
         /// </summary>
         protected override void OnDisappearing()

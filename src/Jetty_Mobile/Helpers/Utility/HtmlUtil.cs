@@ -73,18 +73,21 @@ public static class HtmlUtil
             result = result.Replace("</p>", "\n");
 
             int start = 0;
-            while (result.IndexOf("<ol>", start) >= 0)
+            while ((start = result.IndexOf("<ol>", start)) >= 0)
             {
                 int endOfList = result.IndexOf("</ol>", start);
+                if (endOfList < 0) endOfList = result.Length;
 
                 start = result.IndexOf("<li>", start);
                 int itemNumber = 0;
                 while (start >= 0 && start < endOfList)
                 {
                     itemNumber++;
+                    int lengthBefore = result.Length;
                     result = result[..start].Replace("<ol>", "")
                         + itemNumber.ToString() + ". "
                         + result[(start + "<li>".Length)..];
+                    endOfList += result.Length - lengthBefore;
 
                     start = result.IndexOf("<li>", start);
                 }
@@ -115,7 +118,7 @@ public static class HtmlUtil
 
         if (sourceData != null)
         {
-            if (convertTags) result = HttpUtility.HtmlEncode(sourceData);
+            result = convertTags ? HttpUtility.HtmlEncode(sourceData) : sourceData;
             result = result.Replace("\n", preserveNewline ? "<br/>\n" : "<br/>");
         }
 
@@ -294,6 +297,7 @@ public static class HtmlUtil
             else if (token.StartsWith("</table"))
             {
                 rowIndex = 0;
+                isTableContent = false;
             }
             else if (token.StartsWith("<h"))
             {
@@ -427,9 +431,9 @@ public static class HtmlUtil
         string backslash = @"\";
         string result = "";
 
-        result = text.Replace("\r", backslash + "r");
+        result = text.Replace(backslash, backslash + backslash);
+        result = result.Replace("\r", backslash + "r");
         result = result.Replace("\n", backslash + "n");
-        result = result.Replace(backslash, backslash + backslash);
         result = result.Replace("`", "'");
         result = result.Replace("'", backslash + "'");
         result = result.Replace("\"", backslash + "\"");

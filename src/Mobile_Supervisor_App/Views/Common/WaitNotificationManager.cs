@@ -44,7 +44,7 @@ public static class WaitNotificationManager
             {
                 nestLevel = 0;
             }
-            if (_pleaseWaitPopup != null && nestLevel <= 1)
+            if (_pleaseWaitPopup != null && nestLevel == 0)
             {
                 await MopupService.Instance.RemovePageAsync(_pleaseWaitPopup, false);
                 _pleaseWaitPopup = null;
