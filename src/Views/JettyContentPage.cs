@@ -10,7 +10,9 @@ using Jetty_Mobile.Resources.Controls;
 using Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.Views.Common;
 using Microsoft.Maui.Platform;
+#if ANDROID
 using Android.Content;
+#endif
 using Microsoft.Maui.ApplicationModel;
 using Mopups.Services;
 using Jetty_Mobile.Helpers.AppMessaging;
@@ -122,10 +124,12 @@ public class JettyContentPage : ContentPage
 	{
 		try
 		{
+#if ANDROID
             if (Platform.CurrentActivity.CurrentFocus is not null)
             {
                 Platform.CurrentActivity.HideKeyboard(Platform.CurrentActivity.CurrentFocus);
             }
+#endif
         }
 		catch (Exception ex)
 		{

@@ -233,6 +233,7 @@ namespace Jetty_Mobile.Views
             // Hide the keyboard
             try
             {
+#if ANDROID
                 // Get a copy of the platform's current activity
                 var activity = Platform.CurrentActivity;
 
@@ -242,6 +243,7 @@ namespace Jetty_Mobile.Views
                     // Hide the keyboard
                     activity.HideKeyboard(activity.CurrentFocus);
                 }
+#endif
             }
             catch (Exception e2)
             {
