@@ -128,14 +128,8 @@ public class NoteTests(AppFixture app)
         var word = Guid.NewGuid().ToString("N");
         for (int i = 1; i <= 101; i++)
             AddNote($"Bulk {word} {i}", "publish");
-        var phone = app.NewPhone();
-        phone.Start();
-        app.LogIn(phone);
-        phone.Execute("tap Notes");
-        phone.Execute("pick noteTabView 2");
-        phone.Execute("type AutoSearchBar " + word);
-        var screen = phone.Execute("enter AutoSearchBar");
-        screen = screen[screen.LastIndexOf("== MauiNoteList")..];
+        var phone = SearchBoard(word);
+        var screen = phone.Execute("show");
         Assert.Equal(100, Regex.Matches(screen, @"SwipeView swipe").Count);
         Assert.Contains("\"Load More Items\"", screen);
 
@@ -151,13 +145,7 @@ public class NoteTests(AppFixture app)
     {
         var word = Guid.NewGuid().ToString("N");
         var id = AddNote($"Open {word}", "publish");
-        var phone = app.NewPhone();
-        phone.Start();
-        app.LogIn(phone);
-        phone.Execute("tap Notes");
-        phone.Execute("pick noteTabView 2");
-        phone.Execute("type AutoSearchBar " + word);
-        phone.Execute("enter AutoSearchBar");
+        var phone = SearchBoard(word);
         var screen = phone.Execute("pick ItemListView 1");
         Assert.Contains("== NoteDetailPage", screen);
         Assert.Contains($"#NoteTitleEditor \"Open {word}\"", screen);
@@ -196,13 +184,7 @@ public class NoteTests(AppFixture app)
     {
         var word = Guid.NewGuid().ToString("N");
         AddNote($"Layout {word}", "publish", "First line\r\nSecond line\r\n<table><tr><td>Cell</td></tr></table><h2>Agenda</h2>");
-        var phone = app.NewPhone();
-        phone.Start();
-        app.LogIn(phone);
-        phone.Execute("tap Notes");
-        phone.Execute("pick noteTabView 2");
-        phone.Execute("type AutoSearchBar " + word);
-        phone.Execute("enter AutoSearchBar");
+        var phone = SearchBoard(word);
         var screen = phone.Execute("pick ItemListView 1");
         // the body as the app hands it to the page's script: a line break is written \n there
         Assert.Contains(@"First line\nSecond line", screen);
@@ -215,13 +197,7 @@ public class NoteTests(AppFixture app)
     {
         var word = Guid.NewGuid().ToString("N");
         var id = AddNote($"Delete {word}", "publish");
-        var phone = app.NewPhone();
-        phone.Start();
-        app.LogIn(phone);
-        phone.Execute("tap Notes");
-        phone.Execute("pick noteTabView 2");
-        phone.Execute("type AutoSearchBar " + word);
-        phone.Execute("enter AutoSearchBar");
+        var phone = SearchBoard(word);
         Assert.Contains("== MessagePopup", phone.Execute("swipe ItemListView 1 Delete"));
         Assert.Contains($"Label \"Delete {word}\"", phone.Execute("tap No"));
         Assert.Equal(id, (int)Note(id)["id"]);
@@ -230,6 +206,19 @@ public class NoteTests(AppFixture app)
         Assert.DoesNotContain($"Delete {word}", phone.Execute("tap Yes"));
         Assert.Equal("rest_post_invalid_id", (string)Note(id)["code"]);
         phone.Stop();
+    }
+
+    // The status board searched for a word.
+    private Phone SearchBoard(string word)
+    {
+        var phone = app.NewPhone();
+        phone.Start();
+        app.LogIn(phone);
+        phone.Execute("tap Notes");
+        phone.Execute("pick noteTabView 2");
+        phone.Execute("type AutoSearchBar " + word);
+        phone.Execute("enter AutoSearchBar");
+        return phone;
     }
 
     // A note by mark (another user), as the server holds it.
