@@ -175,8 +175,13 @@ public class PostTests(AppFixture app)
         var created = new TagService().GetTagList(newTag, 0, 10).GetAwaiter().GetResult().Single();
         Assert.Equal(new[] { 11, created.id }.Order(), post.tags.Order());
         Assert.Contains(4, post.categories);
+
+        phone.Execute("tap round_delete");      // transit, added before the save
+        Assert.DoesNotContain("\"transit\"", phone.Execute("tap Yes"));
+        phone.Execute("tap save_icon_android");
+        Assert.Equal(new[] { created.id }, ServerPost(id).tags);
         screen = phone.Execute("back");
-        Assert.Contains($"Label \"Events, Uncategorized, {newTag}, transit\"", screen);
+        Assert.Contains($"Label \"Events, Uncategorized, {newTag}\"", screen);
         phone.Stop();
     }
 
@@ -290,6 +295,29 @@ public class PostTests(AppFixture app)
         {
             Posts.DownloadStatusDefinitions().GetAwaiter().GetResult();
         }
+        phone.Stop();
+    }
+
+    [Fact]
+    public void RefreshCacheWithoutConnection_KeepsTheStatusesApproversAndCategories()
+    {
+        var phone = OpenPosts();
+        NewPost("Avocet shore closed", "private");
+        var domain = AppSettings.CurrentDomain;
+        AppSettings.CurrentDomain = "localhost:1/jetty.site";   // the site can't be reached
+        try
+        {
+            LocalTables.RefreshCache().GetAwaiter().GetResult();
+        }
+        finally
+        {
+            AppSettings.CurrentDomain = domain;
+        }
+        Search(phone, "Avocet shore closed");
+        var screen = phone.Execute("pick ItemListView 1");
+        Assert.Contains("JettyLabel \"Private\"\n  JettyLabel \"Visibility:\"\n  JettyLabel \"Private\"", screen);
+        Assert.Contains("JettyLabel \"Mayor's Office\"", phone.Execute("pick postTabView 2"));
+        Assert.Contains("JettyLabel \"Events\"", phone.Execute("pick postTabView 3"));
         phone.Stop();
     }
 

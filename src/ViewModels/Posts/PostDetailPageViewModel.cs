@@ -235,6 +235,7 @@ namespace Jetty_Mobile.ViewModels.Posts
                     if (newtag != null)
                     {
                         tagids.Add(newtag.id);
+                        tag.id = newtag.id;
                     }
                 }
 
@@ -452,6 +453,9 @@ namespace Jetty_Mobile.ViewModels.Posts
                 }
                 else
                 {
+                    EditItem.tags ??= new List<int>();
+                    EditItem.fullTagList ??= new List<TagModel>();
+
                     // False ID until the save is done and a real ID is created
                     int fakeId = (EditItem.tags.Count + 1) * -1;
 

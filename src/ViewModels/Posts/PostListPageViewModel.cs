@@ -84,7 +84,7 @@ namespace Jetty_Mobile.ViewModels.Posts
         #region Public Overrides
         public override async Task<bool> DeleteItem(PostModel deletedItem)
         {
-            bool success = await _postService.DeletePost(SelectedItem!);
+            bool success = await _postService.DeletePost(deletedItem);
 
             return success;
         }

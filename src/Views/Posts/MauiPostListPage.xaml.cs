@@ -12,6 +12,7 @@ using Jetty_Mobile.ViewModels.Posts;
 using Jetty_Mobile.Models.Posts;
 using Jetty_Mobile.Helpers.Constants;
 using Jetty_Mobile.Helpers.AppMessaging;
+using Jetty_Mobile.Helpers.ErrorLog;
 using Jetty_Mobile.Helpers.AppMessaging.Messages.Common;
 using Jetty_Mobile.Helpers.Utility;
 using Jetty_Mobile.Views.Common;
@@ -70,6 +71,11 @@ namespace Jetty_Mobile.Views.Posts
             if (e.SelectedItem is PostModel selectedItem)
             {
                 await ShowDetailPage(selectedItem);
+            }
+            else
+            {
+                _loading = false;
+                await HidePleaseWait("MauiPostListPage OnItemSelected");
             }
         }
 
@@ -131,6 +137,8 @@ namespace Jetty_Mobile.Views.Posts
             }
             catch (Exception ex)
             {
+                ErrLog.Log(ex);
+                await App.DisplayAlert("Share Error", ex.Message, AppStrings.Button_OK);
             }
         }
 
@@ -152,6 +160,8 @@ namespace Jetty_Mobile.Views.Posts
             }
             catch (Exception ex)
             {
+                ErrLog.Log(ex);
+                await App.DisplayAlert("Share Error", ex.Message, AppStrings.Button_OK);
             }
         }
 
@@ -162,6 +172,8 @@ namespace Jetty_Mobile.Views.Posts
 
         private async void OnItemDelete(object sender, EventArgs e)
         {            
+            _viewModel.SetSelectedItem(((SwipeItem)sender).BindingContext as PostModel);
+
             // Ask first
             string confirmDelete = string.Format(AppStrings.ConfirmDelete, _viewModel.SelectedItemName);
             var okToDelete = await DisplayMessagePopup(AppStrings.PleaseConfirm,

@@ -183,10 +183,13 @@ namespace Jetty_Mobile.Services.Posts
             StatusDefinition statusData = null;
             try
             {
-                Statuses.ClearTableContents();
                 string url = ServiceEndpointUrls.GetStatusList.GetURL();
                 statusData = await _httpRequester.GetAsync<StatusDefinition>(url);
-                Statuses.SaveDownloadedItems(statusData);
+                if (statusData != null)
+                {
+                    Statuses.ClearTableContents();
+                    Statuses.SaveDownloadedItems(statusData);
+                }
             }
             catch (Exception ex)
             {
@@ -221,10 +224,13 @@ namespace Jetty_Mobile.Services.Posts
             List<ApproverModel> approverList = new List<ApproverModel>();
             try
             {
-                ExternalApprovers.ClearTableContents();
                 string url = ServiceEndpointUrls.GetExternalApproverList.GetURL();
                 approverList = await _httpRequester.GetAsync<List<ApproverModel>>(url);
-                ExternalApprovers.SaveDownloadedItems(approverList);
+                if (approverList != null)
+                {
+                    ExternalApprovers.ClearTableContents();
+                    ExternalApprovers.SaveDownloadedItems(approverList);
+                }
             }
             catch (Exception ex)
             {
@@ -266,10 +272,13 @@ namespace Jetty_Mobile.Services.Posts
             List<CategoryModel> list = new List<CategoryModel>();
             try
             {
-                PostCategories.ClearTableContents();
                 string url = ServiceEndpointUrls.GetPostCategoryList.GetURL();
                 list = await _httpRequester.GetAsync<List<CategoryModel>>(url);
-                PostCategories.SaveDownloadedItems(list);
+                if (list != null)
+                {
+                    PostCategories.ClearTableContents();
+                    PostCategories.SaveDownloadedItems(list);
+                }
             }
             catch (Exception ex)
             {

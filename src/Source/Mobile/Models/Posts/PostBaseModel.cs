@@ -306,7 +306,7 @@ namespace Jetty_Mobile.Models.Posts
             get
             {
                 var approvers = "";
-                foreach (var approval in external_approvals)
+                foreach (var approval in external_approvals ?? new List<PostExternalApproval>())
                 {
                     if (approval.status)
                     {
@@ -470,9 +470,9 @@ namespace Jetty_Mobile.Models.Posts
             template = "";
             type = "post";
             date = DateTime.Now;
-            date_gmt = DateTime.Now;
+            date_gmt = DateTime.UtcNow;
             modified = DateTime.Now;
-            modified_gmt = DateTime.Now;
+            modified_gmt = DateTime.UtcNow;
             title = ItemContent.BuildSampleContent("");
             content = ItemContent.BuildSampleContent("");
             excerpt = ItemContent.BuildSampleContent("");

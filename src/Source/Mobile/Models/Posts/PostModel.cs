@@ -73,7 +73,7 @@ namespace Jetty_Mobile.Models.Posts
                     return "";
                 else
                 {
-                    var approver = StringUtil.ValueOrDefault(approval_status.approver.name, "",
+                    var approver = StringUtil.ValueOrDefault(approval_status.approver?.name, "",
                         StringUtil.StringCaseConversion.None);
                     return approver;
                 }
@@ -132,9 +132,9 @@ namespace Jetty_Mobile.Models.Posts
             template = "";
             type = "post";
             date = DateTime.Now;
-            date_gmt = DateTime.Now;
+            date_gmt = DateTime.UtcNow;
             modified = DateTime.Now;
-            modified_gmt = DateTime.Now;
+            modified_gmt = DateTime.UtcNow;
             title = ItemContent.BuildSampleContent("");
             content = ItemContent.BuildSampleContent("");
             excerpt = ItemContent.BuildSampleContent("");
