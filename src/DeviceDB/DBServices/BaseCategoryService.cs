@@ -103,18 +103,16 @@ namespace Jetty_Mobile.DeviceDB.DBServices
                 {
                     // Process items in ascending order.
                     List<CategoryModel> parentCategories = new List<CategoryModel>(allCategories.Where(i => i.parent == 0).OrderBy(o => o.name));
-                    int parentCategoriesCount = parentCategories.Count;
                     List<CategoryModel> childCategories = new List<CategoryModel>(allCategories.Where(i => i.parent != 0).OrderBy(o => o.name));
-                    int childCategoriesCount = childCategories.Count;
 
                     // Process parent categories first.
                     foreach (var category in parentCategories)
                     {
                         // Build database entity object
-                        TDBItem categoryModel = BuildNewCategory(category, 1, count);
+                        TDBItem categoryEntity = BuildNewCategory(category, 1, count);
 
                         // Update or insert Category entity. 
-                        int result = SaveCategory(categoryModel);
+                        int result = SaveCategory(categoryEntity);
                         if (result != EmptyCount)
                         {
                             // Increment count to represent total attempts
@@ -125,7 +123,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
                             count += childrenCount;
 
                             // Update the count in the category model that represents the count of child items.
-                            result = SaveCategory(categoryModel, childrenCount);
+                            result = SaveCategory(categoryEntity, childrenCount);
                             if (result == EmptyCount)
                             {
                                 ErrLog.Log(_moduleName, "SaveDownloadedItems", $"Unable to update category '{category.name}' child category count.");
@@ -162,14 +160,13 @@ namespace Jetty_Mobile.DeviceDB.DBServices
             {
                 // Process the child items of the parent.
                 List<CategoryModel> subCategories = new(items.Where(i => i.parent == parentID));
-                int subCategoriesCount = subCategories.Count;
                 foreach (var category in subCategories)
                 {
                     // Build database entity object
-                    TDBItem categoryModel = BuildNewCategory(category, parentDepth + 1, count + baseIndex);
+                    TDBItem categoryEntity = BuildNewCategory(category, parentDepth + 1, count + baseIndex);
 
                     // Update or insert Category entity. 
-                    int result = SaveCategory(categoryModel);
+                    int result = SaveCategory(categoryEntity);
                     if (result != EmptyCount)
                     {
                         // Increment count to represent total attempts
@@ -180,7 +177,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
                         count += childrenCount;
 
                         // Update the count in the category model that represents the count of child items.
-                        result = SaveCategory(categoryModel, childrenCount);
+                        result = SaveCategory(categoryEntity, childrenCount);
                         if (result == EmptyCount)
                         {
                             ErrLog.Log(_moduleName, "SaveDownloadedChildren", $"Unable to update category '{category.name}' child category count.");

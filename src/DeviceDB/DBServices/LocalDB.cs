@@ -160,8 +160,6 @@ namespace Jetty_Mobile.DeviceDB.DBServices
         /// </summary>
         public int SaveItem<TDBItem>(TDBItem item)
         {
-            string tableName = item.GetAttributeValue<string, TableAttribute>();
-
             lock (_locker)
             {
                 // Stored as property as Update will change the primary key over to the underlying object.
@@ -242,8 +240,7 @@ namespace Jetty_Mobile.DeviceDB.DBServices
         {
             lock (_locker)
             {
-                TDBItem? result =  _conn.Get<TDBItem>(id);
-                return result;
+                return _conn.Get<TDBItem>(id);
             }
         }
 

@@ -21,20 +21,18 @@ public class InquiryCategoryTable : BaseDBTable<InquiryCategory>
     {
         _categoryService.OnBuildNewCategory += (CategoryModel category, int displayDepth, int index) =>
         {
-            InquiryCategory ret = new InquiryCategory(category);
-            return ret;
+            return new InquiryCategory(category);
         };
 
         _categoryService.OnSaveCategory += (InquiryCategory category, int childCount) =>
         {
-            InquiryCategory pc = category as InquiryCategory;
-            if (pc == null)
+            if (category == null)
                 return -1;
 
-            if (childCount != -1)
-                pc.ChildCount = childCount;
+            if (childCount != BaseCategoryService<InquiryCategory>.EmptyCount)
+                category.ChildCount = childCount;
 
-            return Save(pc);
+            return Save(category);
         };
     }
 
@@ -47,9 +45,7 @@ public class InquiryCategoryTable : BaseDBTable<InquiryCategory>
 
     public int SaveDownloadedItems(IEnumerable<CategoryModel> items)
     {
-        int ret = _categoryService.SaveDownloadedItems(items);
-
-        return ret;
+        return _categoryService.SaveDownloadedItems(items);
     }
 
     #endregion Public Functions

@@ -21,20 +21,18 @@ namespace Jetty_Mobile.DeviceDB.DBTables
         {
             _categoryService.OnBuildNewCategory += (CategoryModel category, int displayDepth, int index) =>
             {
-                DBEntities.PostCategory ret = new PostCategory(category);
-                return ret;
+                return new PostCategory(category);
             };
 
             _categoryService.OnSaveCategory += (PostCategory category, int childCount) =>
             {
-                DBEntities.PostCategory pc = category as DBEntities.PostCategory;
-                if (pc == null)
+                if (category == null)
                     return -1;
 
-                if (childCount != -1)
-                    pc.ChildCount = childCount;
+                if (childCount != BaseCategoryService<PostCategory>.EmptyCount)
+                    category.ChildCount = childCount;
 
-                return Save(pc);
+                return Save(category);
             };
         }
 
@@ -47,9 +45,7 @@ namespace Jetty_Mobile.DeviceDB.DBTables
 
         public int SaveDownloadedItems(IEnumerable<CategoryModel> items)
         {
-            int ret = _categoryService.SaveDownloadedItems(items);
-
-            return ret;
+            return _categoryService.SaveDownloadedItems(items);
         }
 
         #endregion Public Functions

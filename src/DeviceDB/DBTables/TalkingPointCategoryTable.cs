@@ -22,21 +22,17 @@ namespace Jetty_Mobile.DeviceDB.DBTables
             {
                 _categoryService.OnBuildNewCategory += delegate (CategoryModel category, int displayDepth, int index)
                 {
-                    TalkingPointCategory inquiry = new(category, displayDepth, index);
-
-                    return inquiry;
+                    return new TalkingPointCategory(category, displayDepth, index);
                 };
                 _categoryService.OnSaveCategory += delegate (TalkingPointCategory category, int childCount)
                 {
-                    TalkingPointCategory? inquiryCat = category;
-                    if (inquiryCat != null)
+                    if (category != null)
                     {
                         if (childCount != BaseCategoryService<TalkingPointCategory>.EmptyCount)
                         {
-                            inquiryCat.ChildCount = childCount;
+                            category.ChildCount = childCount;
                         }
-                        int result = Save(inquiryCat);
-                        return result;
+                        return Save(category);
                     }
                     else
                     {
@@ -55,9 +51,7 @@ namespace Jetty_Mobile.DeviceDB.DBTables
         public int SaveDownloadedItems(IEnumerable<CategoryModel> items)
         {
 
-            int result = _categoryService.SaveDownloadedItems(items);
-
-            return result;
+            return _categoryService.SaveDownloadedItems(items);
         }
     }
 }

@@ -92,14 +92,14 @@ namespace Jetty_Mobile.Helpers.Constants
         /// <summary>
         /// The method (GET/POST) to use this API
         /// </summary>
-        public static APIEndpoint GetTalkingPointCategoryList { get; } = new APIEndpoint(BaseWordpressAddress, $"talking_points_category")
+        public static APIEndpoint GetTalkingPointCategoryList { get; } = new APIEndpoint(BaseWordpressAddress, "talking_points_category")
             .SetDefaultParam("per_page", 10)
             .SetDefaultParam("page", 1);
 
         /// <summary>
         /// The method (GET/POST) to use this API
         /// </summary>
-        public static APIEndpoint GetTalkingPointCategoryDetail { get; } = new APIEndpoint(BaseWordpressAddress, $"talking_points_category");
+        public static APIEndpoint GetTalkingPointCategoryDetail { get; } = new APIEndpoint(BaseWordpressAddress, "talking_points_category");
 
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace Jetty_Mobile.Helpers.Constants
         /// <summary>
         /// The method (GET/POST) to use this API
         /// </summary>
-        public static APIEndpoint GetExternalApproverList { get; } = new APIEndpoint(BaseJettyAddress, $"approvals/external-approvers");
+        public static APIEndpoint GetExternalApproverList { get; } = new APIEndpoint(BaseJettyAddress, "approvals/external-approvers");
 
         #endregion
 

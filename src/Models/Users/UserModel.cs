@@ -103,15 +103,13 @@ namespace Jetty_Mobile.Models.Users
 
 		public static UserModel BuildSampleUser(string firstName, string lastName)
 		{
-			UserModel retVal = new UserModel()
+			return new UserModel()
 								{
 									first_name = firstName,
 									last_name = lastName,
 									name = $"{firstName} {lastName}",
 									username = $"{firstName}{lastName}".ToLower()
 								};
-
-			return retVal;
 		}
 	}
 }

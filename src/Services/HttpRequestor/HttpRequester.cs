@@ -29,8 +29,7 @@ namespace Jetty_Mobile.Services.HttpRequestor
         private void TokenExpired()
         {
             _accessToken = string.Empty;
-            var e = new EventArgs();
-            OnTokenExpired?.Invoke(this, e);
+            OnTokenExpired?.Invoke(this, new EventArgs());
         }
 
         public void SetToken(string accessToken)
@@ -48,7 +47,7 @@ namespace Jetty_Mobile.Services.HttpRequestor
 
             if (data != null)
             {
-                var dataStr = $"{JsonConvert.SerializeObject(data)}";
+                var dataStr = JsonConvert.SerializeObject(data);
 
                 _request.Content = data as HttpContent ?? new StringContent(dataStr, System.Text.Encoding.UTF8, "application/json");
             }
@@ -295,8 +294,7 @@ namespace Jetty_Mobile.Services.HttpRequestor
 
                 if (response.IsSuccessStatusCode)
                 {
-                    string contentRaw = await response.Content.ReadAsStringAsync();
-                    string content = contentRaw;
+                    string content = await response.Content.ReadAsStringAsync();
 
                     if (HttpUtil.WasJsonConversionSuccessful(content) == true)
                     {

@@ -59,7 +59,7 @@ namespace Jetty_Mobile.Services.Users
         {
             List<UserModel> retList = new List<UserModel>();
 
-            int pageNumber = ((int)(skip / take)) + 1;
+            int pageNumber = (skip / take) + 1;
 
             try
             {
