@@ -27,13 +27,12 @@ public class CommonLocationData
 
     public static CommonLocationData BuildSampleLocation()
     {
-        CommonLocationData data = new CommonLocationData
+        return new CommonLocationData
         {
             country = "United States",
             countryCode = "USA",
             longitude = 0,
             latitude = 0,
         };
-        return data;
     }
 }

@@ -149,10 +149,8 @@ public class CommonMetaData
 
     public static CommonMetaData BuildSampleMetaData()
     {
-        CommonMetaData metaData = new CommonMetaData
+        return new CommonMetaData
         {
         };
-
-        return metaData;
     }
 }

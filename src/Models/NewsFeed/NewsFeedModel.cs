@@ -231,11 +231,8 @@ public class NewsFeedModel
     {
         get
         {
-            string output = "By";
             string author = this.author.ValueOrDefault("Unknown");
-            output += $" {author}";
-
-            return output;
+            return $"By {author}";
         }
     }
     public string FeedDateTime
@@ -277,10 +274,7 @@ public class NewsFeedModel
         {
             string media = mediaType.ValueOrDefault("Unknown", StringUtil.StringCaseConversion.ToTitleCase);
             string sent = sentiment.ValueOrDefault("Netural", StringUtil.StringCaseConversion.ToTitleCase);
-            string output = "";
-            output += $"{media}, {sent}";
-
-            return output;
+            return $"{media}, {sent}";
         }
     }
     public ImageSource TagsIcon
@@ -290,7 +284,7 @@ public class NewsFeedModel
 
     public static NewsFeedModel BuildSampleNewsfeed(string title, string description)
     {
-        NewsFeedModel data = new NewsFeedModel
+        return new NewsFeedModel
         {
             externalId = "0",
             title = title,
@@ -321,7 +315,5 @@ public class NewsFeedModel
             linkedInMetadata = CommonMetaData.BuildSampleMetaData(),
             commonLocationData = CommonLocationData.BuildSampleLocation(),
         };
-
-        return data;
     }
 }

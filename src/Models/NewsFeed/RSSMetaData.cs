@@ -15,10 +15,8 @@ public class RSSMetaData
 
     public static RSSMetaData BuildSampleMetaData()
     {
-        RSSMetaData metaData = new RSSMetaData
+        return new RSSMetaData
         {
         };
-
-        return metaData;
     }
 }

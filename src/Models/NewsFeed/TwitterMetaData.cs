@@ -25,14 +25,12 @@ public class TwitterMetaData
 
     public static TwitterMetaData BuildSampleMetaData()
     {
-        TwitterMetaData metaData = new TwitterMetaData
+        return new TwitterMetaData
         {
             tweetId = "0",
             userId = 0,
             extraMetaData = CommonMetaData.BuildSampleMetaData(),
             exposeExtraTwitterMetadata = false,
         };
-
-        return metaData;
     }
 }

@@ -46,8 +46,7 @@ namespace Jetty_Mobile.Models.Notes
         {
             get
             {
-                var ReturnValue = HtmlUtil.StripTagsAndFormat(post_content);
-                return ReturnValue;
+                return HtmlUtil.StripTagsAndFormat(post_content);
             }
         }
 

@@ -132,7 +132,7 @@ namespace Jetty_Mobile.Services.Notes
                     .SetNotEmptyParam("search", searchValue)
                     .SetParamIf(
                         "status", 
-                         $"{JettyItemStatus.publish.ToString()},{JettyItemStatus.draft.ToString()}",
+                         $"{JettyItemStatus.publish},{JettyItemStatus.draft}",
                         (attributes == NoteListAttributes.PublishedAndDraft ||
                          attributes == NoteListAttributes.PublishedAndDraftExcludeUser))
                     .SetParamIf(

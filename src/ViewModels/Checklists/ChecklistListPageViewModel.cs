@@ -70,15 +70,13 @@ namespace Jetty_Mobile.ViewModels.Checklists
 
         protected async Task<IEnumerable<ChecklistModel>> GetListItems()
         {
-            IEnumerable<ChecklistModel> results = await _checklistService.GetChecklistList();
-            return results;
+            return await _checklistService.GetChecklistList();
         }
 
 
         public async override Task<bool> DeleteItem(ChecklistModel deletedItem)
         {
-            var success = await _checklistService.DeleteChecklist(SelectedItem);
-            return success;
+            return await _checklistService.DeleteChecklist(SelectedItem);
         }
 
         #endregion Initialization
@@ -89,8 +87,7 @@ namespace Jetty_Mobile.ViewModels.Checklists
         /// <returns>Task</returns>
         public async Task<IEnumerable<ChecklistTaskModel>> GetChecklistTasks()
         {
-            IEnumerable<ChecklistTaskModel> results = await _checklistService.GetChecklistTaskList(SelectedChecklist.id);
-            return results;
+            return await _checklistService.GetChecklistTaskList(SelectedChecklist.id);
         }
 
         public async Task LoadTaskList()
@@ -119,11 +116,11 @@ namespace Jetty_Mobile.ViewModels.Checklists
 
         }
 
-        public async Task HandleCategorySelectionChanged(ChecklistTaskModel task)
+        public async Task HandleTaskSelectionChanged(ChecklistTaskModel task)
         {
             try
             {
-                var result = await _checklistService.UpdateChecklistTask(task);
+                await _checklistService.UpdateChecklistTask(task);
             }
             catch (Exception ex)
             {

@@ -367,14 +367,12 @@ namespace Jetty_Mobile.ViewModels.Contacts
 
         protected async Task<IEnumerable<UserModel>> GetUsersListItems(int skipCount, int takeCount)
         {
-            IEnumerable<UserModel> results = await _contactService.GetNonContactList(UsersSearchBarText, skipCount, takeCount);
-            return results;
+            return await _contactService.GetNonContactList(UsersSearchBarText, skipCount, takeCount);
         }
 
         public async override Task<bool> DeleteItem(UserModel deletedItem)
         {
-            var success = await _contactService.DeleteContact(deletedItem);
-            return success;
+            return await _contactService.DeleteContact(deletedItem);
         }
 
         #endregion Methods

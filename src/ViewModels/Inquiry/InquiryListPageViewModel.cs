@@ -291,8 +291,7 @@ namespace Jetty_Mobile.ViewModels.Inquiry
         
         public async override Task<bool> DeleteItem(InquiryModel deletedItem)
         {
-            bool success = await _inquiryService.DeleteInquiry(deletedItem);
-            return success;
+            return await _inquiryService.DeleteInquiry(deletedItem);
         }
 
         #endregion Override Methods

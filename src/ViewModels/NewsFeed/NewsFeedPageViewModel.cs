@@ -93,8 +93,7 @@ namespace Jetty_Mobile.ViewModels.NewsFeed
 
         protected async Task<IEnumerable<NewsFeedModel>> GetListItems(int skipCount, int takeCount)
         {
-            var results = await _newsFeedService.GetNewsFeedList(skipCount, takeCount, FeedSettings.Profiles);
-            return results;
+            return await _newsFeedService.GetNewsFeedList(skipCount, takeCount, FeedSettings.Profiles);
         }
 
         public virtual async Task<bool> LoadItemList(bool resetList = true)

@@ -138,10 +138,7 @@ namespace Jetty_Mobile.ViewModels.Notes
         // NOTE: Do NOT Remove
         protected async override Task<IEnumerable<NoteModel>> GetListItems(int skipCount, int takeCount)
         {
-            IEnumerable<NoteModel> results =
-                await _noteService.GetNoteList(SearchBarText, skipCount, takeCount, NoteService.NoteListAttributes.PublishedAndDraftExcludeUser);
-
-            return results;
+            return await _noteService.GetNoteList(SearchBarText, skipCount, takeCount, NoteService.NoteListAttributes.PublishedAndDraftExcludeUser);
         }
         #endregion
 
@@ -150,9 +147,7 @@ namespace Jetty_Mobile.ViewModels.Notes
         // NOTE: Do NOT Remove
         public override async Task<bool> DeleteItem(NoteModel deletedItem)
         {
-            bool success = await _noteService.DeleteNote(SelectedItem);
-
-            return success;
+            return await _noteService.DeleteNote(SelectedItem);
         }
 
 

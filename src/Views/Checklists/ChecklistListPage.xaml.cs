@@ -59,9 +59,9 @@ public partial class ChecklistListPage : BaseListPage<ChecklistModel, ChecklistL
 
     private async void OnChecklistTaskIsSelectedChanged(object sender, EventArgs args)
     {
-        if (sender is View section && section.BindingContext is ChecklistTaskModel task)
+        if (sender is View view && view.BindingContext is ChecklistTaskModel task)
         {
-            await this._viewModel.HandleCategorySelectionChanged(task);
+            await this._viewModel.HandleTaskSelectionChanged(task);
         }
     }
     #endregion

@@ -30,8 +30,8 @@ namespace Jetty_Mobile.Views.Checklists
         private IsSelectedChangedHandler _isSelectedChanged;
         public event IsSelectedChangedHandler IsSelectedChanged
         {
-            add { lock (lockThis) { _isSelectedChanged = (IsSelectedChangedHandler)Delegate.Combine(_isSelectedChanged, value); } }
-            remove { lock (lockThis) { _isSelectedChanged = (IsSelectedChangedHandler)Delegate.Remove(_isSelectedChanged, value); } }
+            add { lock (lockThis) { _isSelectedChanged += value; } }
+            remove { lock (lockThis) { _isSelectedChanged -= value; } }
         }
         private Object lockThis = new Object();
 

@@ -73,10 +73,10 @@ public partial class MauiChecklistPage : global::Jetty_Mobile.Views.JettyContent
 
     async void OnItemSelected(System.Object sender, Microsoft.Maui.Controls.SelectedItemChangedEventArgs e)
     {
-        var SelectedItem = e.SelectedItem as Jetty_Mobile.Models.Checklists.ChecklistModel;
-        if (SelectedItem != null)
+        var selectedItem = e.SelectedItem as Jetty_Mobile.Models.Checklists.ChecklistModel;
+        if (selectedItem != null)
         {
-            await Navigation.PushAsync(new ChecklistDetailPage(SelectedItem));
+            await Navigation.PushAsync(new ChecklistDetailPage(selectedItem));
             return;
         }
     }
@@ -86,8 +86,8 @@ public partial class MauiChecklistPage : global::Jetty_Mobile.Views.JettyContent
     {
         try
         {
-            var img = sender as View;
-            var item = img.BindingContext as Jetty_Mobile.Models.Checklists.ChecklistModel;
+            var view = sender as View;
+            var item = view.BindingContext as Jetty_Mobile.Models.Checklists.ChecklistModel;
             _viewModel.SetSelectedItem(item);
 
             IShare share = Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default;
@@ -108,12 +108,10 @@ public partial class MauiChecklistPage : global::Jetty_Mobile.Views.JettyContent
     void OnTouched(System.Object sender, CommunityToolkit.Maui.Core.TouchGestureCompletedEventArgs e) {}
     async Task OnChecklistTaskIsSelectedChanged(object sender, EventArgs args)
     {
-        var v = sender as View;
-        var x = v?.BindingContext;
-        var task = x as Jetty_Mobile.Models.Checklists.ChecklistTaskModel;
+        var task = (sender as View)?.BindingContext as Jetty_Mobile.Models.Checklists.ChecklistTaskModel;
         if (task != null)
         {
-            await _viewModel.HandleCategorySelectionChanged(task);
+            await _viewModel.HandleTaskSelectionChanged(task);
         }
     }
     async void OnIsCheckedChanged(System.Object sender, Microsoft.Maui.Controls.CheckedChangedEventArgs e)
@@ -123,12 +121,10 @@ public partial class MauiChecklistPage : global::Jetty_Mobile.Views.JettyContent
 
     void OnNameTapped(System.Object s, EventArgs e)
     {
-        var v = s as View;
-        var ctx = v?.BindingContext;
-        var mod = ctx as Jetty_Mobile.Models.Checklists.ChecklistTaskModel;
-        if (mod != null)
+        var task = (s as View)?.BindingContext as Jetty_Mobile.Models.Checklists.ChecklistTaskModel;
+        if (task != null)
         {
-            mod.IsSelected = !mod.IsSelected;
+            task.IsSelected = !task.IsSelected;
         }
     }
 

@@ -269,7 +269,7 @@ public partial class InquiryDetailPage : BaseDetailPage<InquiryModel, InquiryDet
             }
             else 
             {
-                bool success = _viewModel.AddEnteredTag();
+                _viewModel.AddEnteredTag();
             }
 
             UpdateToolbar();
@@ -287,8 +287,7 @@ public partial class InquiryDetailPage : BaseDetailPage<InquiryModel, InquiryDet
         View senderView = sender as View;
         if (senderView != null)
         {
-            object bindingContext = senderView.BindingContext;
-            TagModel tag = bindingContext as TagModel;
+            TagModel tag = senderView.BindingContext as TagModel;
             if (tag != null)
             {
                 string confirmDelete = string.Format(AppStrings.ConfirmDelete, tag.name);
