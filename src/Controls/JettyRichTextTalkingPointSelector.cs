@@ -80,7 +80,7 @@ namespace Jetty_Mobile.Resources.Controls
         {
             // Setup our event handler for any category selected by the user
             _messenger.Register<ItemSelectedNotification<TalkingPointModel>>(this,
-                                            new MessageHandler<object, ItemSelectedNotification<TalkingPointModel>>(OnCategorySelectedNotification));
+                                            new MessageHandler<object, ItemSelectedNotification<TalkingPointModel>>(OnTalkingPointSelectedNotification));
 
             // flag any subscribing classes that we have begun the process
             RaiseStartTalkingPointSelection();
@@ -89,7 +89,7 @@ namespace Jetty_Mobile.Resources.Controls
             await MopupService.Instance.PushAsync(new MauiTalkingPointPopup(TalkingPointFilter), true);
         }
 
-        private void OnCategorySelectedNotification(object r, ItemSelectedNotification<TalkingPointModel> n)
+        private void OnTalkingPointSelectedNotification(object r, ItemSelectedNotification<TalkingPointModel> n)
         {
             _messenger.Unregister<ItemSelectedNotification<TalkingPointModel>>(this);
 

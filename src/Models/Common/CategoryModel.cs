@@ -59,25 +59,19 @@ namespace Jetty_Mobile.Models.Common
 		public static List<CategoryModel> ToHierarchicalList(IEnumerable<DB.TalkingPointCategory> items, bool addNone = false)
 		{
 			var categories = CategoryModel.ToFlatList(items);
-			var retVal = CategoryModel.ToHierarchicalList(categories, addNone);
-
-			return retVal;
+			return CategoryModel.ToHierarchicalList(categories, addNone);
 		}
 
 		public static List<CategoryModel> ToHierarchicalList(IEnumerable<DB.InquiryCategory> items, bool addNone = false)
 		{
 			var categories = CategoryModel.ToFlatList(items);
-			var retVal = CategoryModel.ToHierarchicalList(categories, addNone);
-
-			return retVal;
+			return CategoryModel.ToHierarchicalList(categories, addNone);
 		}
 
 		public static List<CategoryModel> ToHierarchicalList(IEnumerable<DB.PostCategory> items, bool addNone = false)
 		{
 			var categories = CategoryModel.ToFlatList(items);
-			var retVal = CategoryModel.ToHierarchicalList(categories, addNone);
-
-			return retVal;
+			return CategoryModel.ToHierarchicalList(categories, addNone);
 		}
 
 		public static List<CategoryModel> ToHierarchicalList(IEnumerable<CategoryModel> items, bool addNone = false)
@@ -144,9 +138,7 @@ namespace Jetty_Mobile.Models.Common
 				string bullet = StringUtil.BulletForLevel(this.displayDepth);
 				string namePadded = StringUtil.ValueOrDefault(this.name, conversion: StringUtil.StringCaseConversion.None, defaultValue: "n/a");
 
-				var retVal = $"{string.Concat(Enumerable.Repeat(tabWidth, Math.Max(0, this.displayDepth - 1)))}{bullet} {namePadded}";
-
-				return retVal;
+				return $"{string.Concat(Enumerable.Repeat(tabWidth, Math.Max(0, this.displayDepth - 1)))}{bullet} {namePadded}";
 			}
 		}
 
@@ -157,9 +149,7 @@ namespace Jetty_Mobile.Models.Common
 			{
 				string dashPadded = string.Concat(Enumerable.Repeat("-", this.displayDepth));
 				string namePadded = StringUtil.ValueOrDefault(this.name, conversion: StringUtil.StringCaseConversion.None, defaultValue: "n/a");
-				var retVal = (App.IsAndroidDevice) ? $"{dashPadded} {namePadded}" : $"{namePadded}";
-
-				return retVal;
+				return (App.IsAndroidDevice) ? $"{dashPadded} {namePadded}" : $"{namePadded}";
 			}
 		}
 
@@ -168,9 +158,7 @@ namespace Jetty_Mobile.Models.Common
 		{
 			get
 			{
-				string retVal = StringUtil.ValueOrDefault(this.name, conversion: StringUtil.StringCaseConversion.None, defaultValue: "n/a");
-
-				return retVal;
+				return StringUtil.ValueOrDefault(this.name, conversion: StringUtil.StringCaseConversion.None, defaultValue: "n/a");
 			}
 		}
 

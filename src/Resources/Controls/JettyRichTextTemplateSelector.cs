@@ -66,14 +66,14 @@ public class JettyRichTextTemplateSelector : Button
 
     private async void OnThisClicked(object sender, EventArgs e)
     {
-        _messenger.Register<ItemSelectedNotification<TemplateModel>>(this, OnCategorySelectedNotification);
+        _messenger.Register<ItemSelectedNotification<TemplateModel>>(this, OnTemplateSelectedNotification);
         
         RaiseStartTemplateSelection();
 
         await MopupService.Instance.PushAsync(new MauiTemplateSelectPopup(TemplateParentId, TemplateFilter, TemplateTitle));
     }
 
-    private void OnCategorySelectedNotification(object r, ItemSelectedNotification<TemplateModel> n)
+    private void OnTemplateSelectedNotification(object r, ItemSelectedNotification<TemplateModel> n)
     {
         _messenger.Unregister<ItemSelectedNotification<TemplateModel>>(this);
 

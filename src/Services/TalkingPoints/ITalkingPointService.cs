@@ -10,7 +10,7 @@ public interface ITalkingPointService
     Task<bool> UpdateTalkingPoint(TalkingPointModel talkingPoint);
     Task<bool> DeleteTalkingPoint(TalkingPointModel talkingPoint);
     Task<TalkingPointModel> GetTalkingPointDetail(int talkingPointID);
-    Task<IEnumerable<TalkingPointModel>> GetTalkingPointList(int skip, int take, int categoryID = -1, string searchValue = null);
+    Task<IEnumerable<TalkingPointModel>> GetTalkingPointList(int skip, int take, int categoryID = CategoryModel.NoneCategoryID, string searchValue = null);
     Task<IEnumerable<TalkingPointModel>> GetFullTalkingPointList(string searchValue = null);
     Task<IEnumerable<TalkingPointModel>> GetChildTalkingPointList(int parentID, int skip, int take, string searchValue = null);
     Task<int> GetChildTalkingPointCount(int parentId);

@@ -132,7 +132,7 @@ namespace Jetty_Mobile.Services.TalkingPoints
         }
 
         public async Task<IEnumerable<TalkingPointModel>> GetTalkingPointList(int skip, int take, 
-                                                                              int categoryID = -1, string? searchValue = null)
+                                                                              int categoryID = CategoryModel.NoneCategoryID, string? searchValue = null)
         {
             List<TalkingPointModel> list = new();
 
@@ -261,9 +261,7 @@ namespace Jetty_Mobile.Services.TalkingPoints
             try
             {
                 var localList = GetTalkingPointCategoryList();
-                var sourceCategory = localList.Where(f => f.id == categoryID).FirstOrDefault();
-
-                return sourceCategory;
+                return localList.Where(f => f.id == categoryID).FirstOrDefault();
             }
             catch (Exception ex)
             {
@@ -405,9 +403,8 @@ namespace Jetty_Mobile.Services.TalkingPoints
 
         private TalkingPointModel LoadCategoryList(TalkingPointModel srcTalkingPoint)
         {
-            var tp = srcTalkingPoint;
-            tp.categoryDisplay = GetCategoryList(srcTalkingPoint.talking_points_category);
-            return tp;
+            srcTalkingPoint.categoryDisplay = GetCategoryList(srcTalkingPoint.talking_points_category);
+            return srcTalkingPoint;
         }
 
         private List<CategoryModel> GetCategoryList(List<int> sourceList)

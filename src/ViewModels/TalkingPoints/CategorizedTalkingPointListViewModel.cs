@@ -113,9 +113,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
 
         protected async override Task<IEnumerable<TalkingPointModel>> GetListItems(int skipCount, int takeCount)
         {
-            IEnumerable<TalkingPointModel> results = await _talkingPointService.GetFullTalkingPointList(SearchBarText);
-            
-            return results;
+            return await _talkingPointService.GetFullTalkingPointList(SearchBarText);
         }
 
         public void OnTopCategoryChanged(CategoryModel category)
@@ -172,9 +170,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
 
         public async override Task<bool> DeleteItem(TalkingPointModel deletedItem)
         {
-            var success = await _talkingPointService.DeleteTalkingPoint(deletedItem);
-
-            return success;
+            return await _talkingPointService.DeleteTalkingPoint(deletedItem);
         }
 
     }

@@ -117,8 +117,8 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
 
         private void GetCategories()
         {
-            IEnumerable<CategoryModel> categoryHierarchy = _talkingPointService.GetTalkingPointCategoryList();
-            NumberOfCategories = categoryHierarchy.Count();
+            IEnumerable<CategoryModel> categoryList = _talkingPointService.GetTalkingPointCategoryList();
+            NumberOfCategories = categoryList.Count();
 
             FullCategoryList = new ObservableCollection<CategoryModel>(_talkingPointService.GetTalkingPointCategoryList());
         }

@@ -59,13 +59,13 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
                 {
                     if (SelectedChildCategory.id > CategoryModel.NoneCategory.id)
                     {
-                        return (int)SelectedChildCategory.id;
+                        return SelectedChildCategory.id;
                     }
                 }
 
                 if (SelectedParentCategory != null)
                 {
-                    return (int)SelectedParentCategory.id;
+                    return SelectedParentCategory.id;
                 }
 
                 return 0;
@@ -105,14 +105,14 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
             {
                 if (SelectedChildCategory.id > CategoryModel.NoneCategory.id)
                 {
-                    retVal.talking_points_category.Add((int)SelectedChildCategory.id);
+                    retVal.talking_points_category.Add(SelectedChildCategory.id);
                     retVal.categoryDisplay.Add(SelectedChildCategory);
                 }
             }
 
             if (SelectedParentCategory != null)
             {
-                retVal.talking_points_category.Add((int)SelectedParentCategory.id);
+                retVal.talking_points_category.Add(SelectedParentCategory.id);
                 retVal.categoryDisplay.Add(SelectedParentCategory);
             }
 
@@ -300,9 +300,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
         /// </returns>
         public override async Task<bool> DeleteItem(TalkingPointModel deletedItem)
         {
-            bool success = await _talkingPointService.DeleteTalkingPoint(deletedItem);
-
-            return success;
+            return await _talkingPointService.DeleteTalkingPoint(deletedItem);
         }
 
         #endregion

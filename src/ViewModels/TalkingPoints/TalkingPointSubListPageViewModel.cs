@@ -51,22 +51,16 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
 
         protected override async Task<IEnumerable<TalkingPointModel>> GetListItems(int skipCount, int takeCount)
         {
-            IEnumerable<TalkingPointModel> results = new List<TalkingPointModel>();
-
             int parentItem = ParentTalkingPoint.id.Value;
 
-            results = await _talkingPointService.GetChildTalkingPointList(parentItem, skipCount, takeCount, this.SearchBarText);
-
-            return results;
+            return await _talkingPointService.GetChildTalkingPointList(parentItem, skipCount, takeCount, this.SearchBarText);
         }
 
         public async Task<int> GetSubListItemsCount(TalkingPointModel useParent = null)
         {
             int parentItem = (useParent == null) ? SelectedItem.id.Value : useParent.id.Value;
 
-            int results = await _talkingPointService.GetChildTalkingPointCount(parentItem);
-
-            return results;
+            return await _talkingPointService.GetChildTalkingPointCount(parentItem);
         }
 
         #endregion
@@ -86,9 +80,7 @@ namespace Jetty_Mobile.ViewModels.TalkingPoints
         /// </returns>
         public override async Task<bool> DeleteItem(TalkingPointModel deletedItem)
         {
-            bool success = await _talkingPointService.DeleteTalkingPoint(deletedItem);
-
-            return success;
+            return await _talkingPointService.DeleteTalkingPoint(deletedItem);
         }
 
         #endregion

@@ -20,35 +20,24 @@ namespace Jetty_Mobile.ViewModels.Templates
        
         protected async override Task<IEnumerable<TemplateModel>> GetListItems(int skipCount, int takeCount)
         {
-            IEnumerable<TemplateModel> results = new List<TemplateModel>();
-            results = await _templateService.GetChildTemplateList(0, skipCount, takeCount, SearchBarText);
-
-            return results;
+            return await _templateService.GetChildTemplateList(0, skipCount, takeCount, SearchBarText);
         }
 
         protected async Task<IEnumerable<TemplateModel>> GetSubListItems(int skipCount, int takeCount)
         {
-            IEnumerable<TemplateModel> results = new List<TemplateModel>();
-
             int parentItem = SelectedItem.id.Value;
-            results = await _templateService.GetChildTemplateList(parentItem, skipCount, takeCount, SearchBarText);
-
-            return results;
+            return await _templateService.GetChildTemplateList(parentItem, skipCount, takeCount, SearchBarText);
         }
 
         public async Task<int> GetSubListItemsCount(TemplateModel useParent = null)
         {
             int? parentItem = useParent == null ? SelectedItem.id : useParent.id;
-            int results = await _templateService.GetChildTemplateCount(parentItem.Value);
-
-            return results;
+            return await _templateService.GetChildTemplateCount(parentItem.Value);
         }
 
         public async override Task<bool> DeleteItem(TemplateModel deletedItem)
         {
-            var success = await _templateService.DeleteTemplate(SelectedItem);
-
-            return success;
+            return await _templateService.DeleteTemplate(SelectedItem);
         }
 
     }

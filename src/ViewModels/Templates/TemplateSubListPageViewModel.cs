@@ -47,16 +47,12 @@ namespace Jetty_Mobile.ViewModels.Templates
         public async Task<int> GetSubListItemsCount(TemplateModel useParent = null)
         {
             int? parentItem = useParent == null ? SelectedItem.id : useParent.id;
-            int results = await _templateService.GetChildTemplateCount(parentItem.Value);
-
-            return results;
+            return await _templateService.GetChildTemplateCount(parentItem.Value);
         }
 
         public async override Task<bool> DeleteItem(TemplateModel deletedItem)
         {
-            var success = await _templateService.DeleteTemplate(SelectedItem);
-
-            return success;
+            return await _templateService.DeleteTemplate(SelectedItem);
         }
     }
 }

@@ -84,8 +84,8 @@ public partial class CategorizedTalkingPointList : JettyContentPage
 
         try
         {
-            var img = sender as View;
-            TalkingPointModel item = img.BindingContext as TalkingPointModel;
+            var view = sender as View;
+            TalkingPointModel item = view.BindingContext as TalkingPointModel;
             _viewModel.SetSelectedItem(item);
 
             await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new ShareTextRequest
@@ -108,8 +108,8 @@ public partial class CategorizedTalkingPointList : JettyContentPage
 
         try
         {
-            var img = sender as SwipeItem;
-            TalkingPointModel item = img.BindingContext as TalkingPointModel;
+            var swipeItem = sender as SwipeItem;
+            TalkingPointModel item = swipeItem.BindingContext as TalkingPointModel;
             _viewModel.SetSelectedItem(item);
 
             await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new ShareTextRequest
@@ -167,8 +167,8 @@ public partial class CategorizedTalkingPointList : JettyContentPage
 
     protected async Task DeleteSelectedItem(object sender, EventArgs e)
     {
-        var img = sender as SwipeItem;
-        TalkingPointModel item = img.BindingContext as TalkingPointModel;
+        var swipeItem = sender as SwipeItem;
+        TalkingPointModel item = swipeItem.BindingContext as TalkingPointModel;
         _viewModel.SetSelectedItem(item);
         bool success = await _viewModel.DeleteSelectedItem();
         await LoadItemList();

@@ -18,11 +18,11 @@ public partial class CategorizedTalkingPointPopup : JettyPopupPage
 {
     private CategorizedTalkingPointListViewModel _viewModel = new();
 
-    public CategorizedTalkingPointPopup(string templateFilter="")
+    public CategorizedTalkingPointPopup(string talkingPointFilter="")
     {
         InitializeComponent();
         this.BindingContext = _viewModel;
-        _viewModel.SearchBarText = templateFilter;
+        _viewModel.SearchBarText = talkingPointFilter;
 
     }
 

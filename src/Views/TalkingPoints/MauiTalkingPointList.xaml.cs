@@ -97,8 +97,8 @@ public partial class MauiTalkingPointList : JettyContentPage
     {
         try
         {
-            View img = sender as View;
-            TalkingPointModel? item = img.BindingContext as TalkingPointModel;
+            View view = sender as View;
+            TalkingPointModel? item = view.BindingContext as TalkingPointModel;
             _viewModel.SetSelectedItem(item);
 
             await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new Microsoft.Maui.ApplicationModel.DataTransfer.ShareTextRequest
@@ -121,8 +121,8 @@ public partial class MauiTalkingPointList : JettyContentPage
     {
         try
         {
-            SwipeItem img = sender as SwipeItem;
-            TalkingPointModel? item = img.BindingContext as TalkingPointModel;
+            SwipeItem swipeItem = sender as SwipeItem;
+            TalkingPointModel? item = swipeItem.BindingContext as TalkingPointModel;
             _viewModel.SetSelectedItem(item);
 
             await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new Microsoft.Maui.ApplicationModel.DataTransfer.ShareTextRequest
@@ -177,8 +177,8 @@ public partial class MauiTalkingPointList : JettyContentPage
     protected async Task DeleteSelectedItem(object sender, EventArgs e)
     {
 
-        SwipeItem img = sender as SwipeItem;
-        TalkingPointModel item = img.BindingContext as TalkingPointModel;
+        SwipeItem swipeItem = sender as SwipeItem;
+        TalkingPointModel item = swipeItem.BindingContext as TalkingPointModel;
         _viewModel.SetSelectedItem(item);
 
         bool success = await _viewModel.DeleteSelectedItem();

@@ -18,11 +18,11 @@ namespace Jetty_Mobile.Views.TalkingPoints
     public partial class MauiTalkingPointPopup : JettyPopupPage
     {
         private readonly TalkingPointListPageViewModel _viewModel = new();
-        public MauiTalkingPointPopup(string templateFilter = "")
+        public MauiTalkingPointPopup(string talkingPointFilter = "")
         {
             InitializeComponent();
             BindingContext = _viewModel;
-            _viewModel.SearchBarText = templateFilter;
+            _viewModel.SearchBarText = talkingPointFilter;
             if (_viewModel.TopLevelCategories.Count > 0)
             {
                 TopLevelCategoryPicker.SelectedIndex = 0;

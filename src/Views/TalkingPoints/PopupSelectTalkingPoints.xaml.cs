@@ -15,11 +15,11 @@ namespace Jetty_Mobile.Views.TalkingPoints
         TalkingPointListPageViewModel _viewModel = new TalkingPointListPageViewModel();
         protected JettyRadListView _itemListView = null;
 
-        public PopupSelectTalkingPoints(string templateFilter = "")
+        public PopupSelectTalkingPoints(string talkingPointFilter = "")
 		{
 			InitializeComponent();
             BindingContext = _viewModel;
-            _viewModel.SearchBarText = templateFilter;
+            _viewModel.SearchBarText = talkingPointFilter;
 
             if (_viewModel.TopLevelCategories.Count > 0)
             {

@@ -96,8 +96,8 @@ public partial class MauiTemplateList : JettyContentPage
     {
         try
         {
-            var img = sender as View;
-            var item = img.BindingContext as TemplateModel;
+            var view = sender as View;
+            var item = view.BindingContext as TemplateModel;
             _viewModel.SetSelectedItem(item);
 
             await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new()
@@ -120,8 +120,8 @@ public partial class MauiTemplateList : JettyContentPage
     {
         try
         {
-            var img = sender as SwipeItem;
-            var item = img.BindingContext as TemplateModel;
+            var swipeItem = sender as SwipeItem;
+            var item = swipeItem.BindingContext as TemplateModel;
             _viewModel.SetSelectedItem(item);
 
             await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(new()
@@ -148,8 +148,8 @@ public partial class MauiTemplateList : JettyContentPage
     {
         try
         {
-            var img = sender as SwipeItem;
-            var item = img.BindingContext as TemplateModel;
+            var swipeItem = sender as SwipeItem;
+            var item = swipeItem.BindingContext as TemplateModel;
             _viewModel.SetSelectedItem(item);
 
             string confirmDelete = string.Format(AppStrings.ConfirmDelete, _viewModel.SelectedItemName);
@@ -170,8 +170,8 @@ public partial class MauiTemplateList : JettyContentPage
 
     protected async Task DeleteSelectedItem(object sender, EventArgs e)
     {
-        var img = sender as SwipeItem;
-        var item = img.BindingContext as TemplateModel;
+        var swipeItem = sender as SwipeItem;
+        var item = swipeItem.BindingContext as TemplateModel;
         _viewModel.SetSelectedItem(item);
 
         bool success = await _viewModel.DeleteSelectedItem();
@@ -198,7 +198,7 @@ public partial class MauiTemplateList : JettyContentPage
         await ShowPleaseWait("MauiTemplateList OnAddItem");
 
         _messenger.Register<DataUpdatedNotification<TemplateModel>>(this, OnDataItemAddedNotification);
-        await ShowDetailPage((TemplateModel?) null);
+        await ShowDetailPage(null);
         await HidePleaseWait("MauiTemplateList OnAddItem");
     }
 

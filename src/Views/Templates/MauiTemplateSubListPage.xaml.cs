@@ -170,8 +170,8 @@ public partial class MauiTemplateSubListPage : JettyContentPage
   {
     try
     {
-      var img = sender as Microsoft.Maui.Controls.View;
-      var item = img.BindingContext as TemplateModel;
+      var view = sender as Microsoft.Maui.Controls.View;
+      var item = view.BindingContext as TemplateModel;
       _viewModel.SetSelectedItem(item);
 
       _messenger.Register<DataUpdatedNotification<TemplateModel>>(this, OnDataItemUpdatedNotification);
@@ -218,8 +218,8 @@ public partial class MauiTemplateSubListPage : JettyContentPage
   {
     try
     {
-      var img = sender as Microsoft.Maui.Controls.View;
-      var item = img.BindingContext as TemplateModel;
+      var view = sender as Microsoft.Maui.Controls.View;
+      var item = view.BindingContext as TemplateModel;
       _viewModel.SetSelectedItem(item);
 
       IShare share = Share.Default;
@@ -242,8 +242,8 @@ public partial class MauiTemplateSubListPage : JettyContentPage
   {
     try
     {
-      var img = sender as SwipeItem;
-      var item = img.BindingContext as TemplateModel;
+      var swipeItem = sender as SwipeItem;
+      var item = swipeItem.BindingContext as TemplateModel;
       _viewModel.SetSelectedItem(item);
 
       IShare share = Share.Default;
@@ -296,8 +296,8 @@ public partial class MauiTemplateSubListPage : JettyContentPage
   /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
   protected async Task DeleteSelectedItem(object sender, EventArgs e)
   {
-    var img = sender as SwipeItem;
-    var item = img.BindingContext as TemplateModel;
+    var swipeItem = sender as SwipeItem;
+    var item = swipeItem.BindingContext as TemplateModel;
     _viewModel.SetSelectedItem(item);
 
     var success = await _viewModel.DeleteSelectedItem();

@@ -85,8 +85,8 @@ public partial class TemplateListPage : BaseListPage<TemplateModel, TemplateList
     {
         try
         {
-            View img = sender as View;
-            TemplateModel item = img.BindingContext as TemplateModel;
+            View view = sender as View;
+            TemplateModel item = view.BindingContext as TemplateModel;
             
             _viewModel.SetSelectedItem(item);
 

@@ -71,10 +71,10 @@ public partial class TalkingPointSubListPage
         try
         {
             // Get the tapped button
-            View? img = sender as View;
+            View? view = sender as View;
 
             // Get access to the item that was clicked on
-            TalkingPointModel item = img.BindingContext as TalkingPointModel;
+            TalkingPointModel item = view.BindingContext as TalkingPointModel;
 
             _viewModel.SetSelectedItem(item);
 
@@ -110,19 +110,19 @@ public partial class TalkingPointSubListPage
     /// </summary>
     protected virtual void OnListItemHold(object? sender, ItemHoldEventArgs e)
     {
-        bool doNothing = true;
+        bool handleEvent = true;
 
         // If the ListView is still considered to have a swiped item, make no changes
         if (_itemListView is not null)
         {
             if (_itemListView.IsSwiped)
             {
-                doNothing = false;
+                handleEvent = false;
                 _itemListView.EndItemSwipe(false);
             }
         }
 
-        if (doNothing)
+        if (handleEvent)
         {
             // Sets the selected item
             _viewModel.SetSelectedItem(e.Item as TalkingPointModel);
