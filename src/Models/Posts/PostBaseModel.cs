@@ -145,11 +145,11 @@ namespace Jetty_Mobile.Models.Posts
         {
             get
             {
-                var author = "Unknown";
+                var authorName = "Unknown";
                 if (fullAuthor != null)
-                    author = fullAuthor.name;
+                    authorName = fullAuthor.name;
 
-                return DisplayStatus + " by " + author;
+                return DisplayStatus + " by " + authorName;
             }
         }
 
@@ -417,15 +417,15 @@ namespace Jetty_Mobile.Models.Posts
         {
             get
             {
-                var tagDisplay = AppStrings.EmptyListDisplay;
+                var display = AppStrings.EmptyListDisplay;
 
                 if ((fullTagList != null) && (fullTagList.Count > 0))
                 {
-                    tagDisplay = string.Join(", ",
+                    display = string.Join(", ",
                         fullTagList.Select(c => c.name).ToArray());
                 }
 
-                return tagDisplay;
+                return display;
             }
         }
 

@@ -33,9 +33,8 @@ namespace Jetty_Mobile.Models.Posts
                     return "Unapproved";
                 else
                 {
-                    var ApprovalStatus = StringUtil.ValueOrDefault(approval_status.status, "",
+                    return StringUtil.ValueOrDefault(approval_status.status, "",
                         StringUtil.StringCaseConversion.ToTitleCase);
-                    return ApprovalStatus;
                 }
             }
         }
@@ -73,9 +72,8 @@ namespace Jetty_Mobile.Models.Posts
                     return "";
                 else
                 {
-                    var approver = StringUtil.ValueOrDefault(approval_status.approver?.name, "",
+                    return StringUtil.ValueOrDefault(approval_status.approver?.name, "",
                         StringUtil.StringCaseConversion.None);
-                    return approver;
                 }
             }
         }

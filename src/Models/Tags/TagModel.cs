@@ -12,12 +12,10 @@ namespace Jetty_Mobile.Models.Tags
 
 		public static TagModel BuildSampleTag(string name)
 		{
-			TagModel retVal = new TagModel()
+			return new TagModel()
 								{
 									name = name
 								};
-
-			return retVal;
 		}
 	}
 }

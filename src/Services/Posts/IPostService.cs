@@ -12,7 +12,7 @@ public interface IPostService
     Task<IEnumerable<PostModel>> GetPostList(string searchValue, int skip, int take);
     Task<bool> UpdatePost(PostModel post);
     // Common methods
-    StatusDetails GetStatusDefinition(string statusLabel);
+    StatusDetails GetStatusDefinition(string statusSlug);
     Task<StatusDefinition> DownloadStatusDefinitions();
     IEnumerable<ApproverModel> GetExternalApproverList();
     Task<IEnumerable<ApproverModel>> DownloadExternalApprovers();

@@ -56,9 +56,7 @@ namespace Jetty_Mobile.ViewModels.Posts
             {
                 StatusDetails details = _postService.GetStatusDefinition(EditItem.status);
 
-                string statusText = details?.privateFlag == true ? "Private" : "Public";
-
-                return statusText;
+                return details?.privateFlag == true ? "Private" : "Public";
             }
         }
 
@@ -283,7 +281,7 @@ namespace Jetty_Mobile.ViewModels.Posts
 
 
         #region External Approval Implmentation
-        public void HandleExternalApproverSelectionChanged(PostExternalApproval approver)
+        public void HandleExternalApproverSelectionChanged(PostExternalApproval approval)
         {
             try
             {

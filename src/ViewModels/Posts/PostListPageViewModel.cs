@@ -74,19 +74,14 @@ namespace Jetty_Mobile.ViewModels.Posts
 
         protected async override Task<IEnumerable<PostModel>> GetListItems(int skipCount, int takeCount)
         {
-            IEnumerable<PostModel> results = 
-                await _postService.GetPostList(SearchBarText, skipCount, takeCount);
-
-            return results;
+            return await _postService.GetPostList(SearchBarText, skipCount, takeCount);
         }
         #endregion
 
         #region Public Overrides
         public override async Task<bool> DeleteItem(PostModel deletedItem)
         {
-            bool success = await _postService.DeletePost(deletedItem);
-
-            return success;
+            return await _postService.DeletePost(deletedItem);
         }
 
         #endregion

@@ -123,8 +123,8 @@ namespace Jetty_Mobile.Views.Posts
         {
             try
             {
-                var img = (Microsoft.Maui.Controls.View)sender;
-                var item = img.BindingContext as PostModel;
+                var view = (Microsoft.Maui.Controls.View)sender;
+                var item = view.BindingContext as PostModel;
                 _viewModel.SetSelectedItem(item);
                 // Just share post text
                 await Share.Default.RequestAsync(new ShareTextRequest
@@ -146,8 +146,8 @@ namespace Jetty_Mobile.Views.Posts
         {
             try
             {
-                var img = (SwipeItem)sender;
-                var item = img.BindingContext as PostModel;
+                var swipeItem = (SwipeItem)sender;
+                var item = swipeItem.BindingContext as PostModel;
                 _viewModel.SetSelectedItem(item);
                 // Just share post title and content
                 await Share.Default.RequestAsync(new ShareTextRequest
@@ -189,8 +189,8 @@ namespace Jetty_Mobile.Views.Posts
         protected async Task DeleteSelectedItem(object sender, EventArgs e)
         {
             
-            var img = (SwipeItem)sender;
-            var item = img.BindingContext as PostModel;
+            var swipeItem = (SwipeItem)sender;
+            var item = swipeItem.BindingContext as PostModel;
             _viewModel.SetSelectedItem(item);
             var success = await _viewModel.DeleteSelectedItem();
             await LoadItemList(true);

@@ -77,8 +77,8 @@ namespace Jetty_Mobile.Services.Posts
                 url = ServiceEndpointUrls.GetTagList.SetParam("per_page", 100).GetURL();
                 List<TagModel> tagList = await _httpRequester.GetAsync<List<TagModel>>(url);
 
-                IUserService _userService = App.Container.Resolve<IUserService>();
-                IEnumerable<UserModel> userList = await _userService.GetFullUserList();
+                IUserService userService = App.Container.Resolve<IUserService>();
+                IEnumerable<UserModel> userList = await userService.GetFullUserList();
                 string catUrl = ServiceEndpointUrls.GetPostCategoryList.GetURL();
                 List<CategoryModel> catList = await _httpRequester.GetAsync<List<CategoryModel>>(catUrl);
                 post.fullTagList = tagList.Where(t => post.tags.Contains(t.id)).ToList();
@@ -119,8 +119,8 @@ namespace Jetty_Mobile.Services.Posts
                 url = ServiceEndpointUrls.GetTagList.SetParam("per_page", 100).GetURL();
                 List<TagModel> tagList = await _httpRequester.GetAsync<List<TagModel>>(url);
 
-                IUserService _userService = App.Container.Resolve<IUserService>();
-                IEnumerable<UserModel> userList = await _userService.GetFullUserList();
+                IUserService userService = App.Container.Resolve<IUserService>();
+                IEnumerable<UserModel> userList = await userService.GetFullUserList();
                 string catUrl = ServiceEndpointUrls.GetPostCategoryList.GetURL();
                 List<CategoryModel> catList = await _httpRequester.GetAsync<List<CategoryModel>>(catUrl);
 
@@ -158,13 +158,11 @@ namespace Jetty_Mobile.Services.Posts
             return success;
         }
 
-        public StatusDetails GetStatusDefinition(string statusLabel)
+        public StatusDetails GetStatusDefinition(string statusSlug)
         {
-            StatusDetails retStatus = GetStatusDefinitionList()
-                .Where(s => s.slug.Equals(statusLabel))
+            return GetStatusDefinitionList()
+                .Where(s => s.slug.Equals(statusSlug))
                 .FirstOrDefault();
-
-            return retStatus;
         }
 
         public IEnumerable<StatusDetails> GetStatusDefinitionList()
@@ -201,11 +199,9 @@ namespace Jetty_Mobile.Services.Posts
 
         public ApproverModel GetExternalApprover(int approverID)
         {
-            ApproverModel retApprover = GetExternalApproverList()
+            return GetExternalApproverList()
                 .Where(s => s.id == approverID)
                 .FirstOrDefault();
-
-            return retApprover;
         }
 
         public IEnumerable<ApproverModel> GetExternalApproverList()
