@@ -73,8 +73,7 @@ namespace Jetty_Mobile
                 string method = new StackTrace(true).GetFrame(0).GetMethod().Name;
                 ErrLog.Log(filename, method, ex);
             }
-            var mau = builder.Build();
-            return mau;
+            return builder.Build();
         }
     }
 }

@@ -61,8 +61,7 @@ public sealed class Phone
         _loop.Run(LoadWebPages, Timeout, WaitingForUser);
         // popups that came and went during the command (toasts, please-wait): what they said
         var gone = _popupsShown.Where(p => !p.StartsWith("PleaseWaitPopup")).Select(p => "popup shown: " + p);
-        var screen = string.Join("\n", new[] { problem, Render() }.Concat(gone).Where(l => l is not null));
-        return screen;
+        return string.Join("\n", new[] { problem, Render() }.Concat(gone).Where(l => l is not null));
     }
 
     private string Act(string verb, string rest)

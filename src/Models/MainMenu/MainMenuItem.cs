@@ -19,60 +19,60 @@ public class MainMenuItem
         if (isSideMenu)
         {
             output.Add(new MainMenuItem(MenuOption.MainMenu, AppStrings.SideMenu_Home, AppImages.SideMenuHome,
-            (e, s) => App.DisplayMainMenu()));
+            (sender, e) => App.DisplayMainMenu()));
         }
 
         if (AppSettings.AreTalkingPointsAvailable)
         {
             output.Add(new MainMenuItem(MenuOption.TalkingPoints, AppStrings.MainMenu_TalkingPoints,
                 isSideMenu ? AppImages.SideMenuTalkingPoints : AppImages.MainMenuTalkingPoints,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.TalkingPoints.MauiTalkingPointList())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.TalkingPoints.MauiTalkingPointList())));
         }
 
         if (AppSettings.AreTemplatesAvailable)
         {
             output.Add(new MainMenuItem(MenuOption.Templates, AppStrings.MainMenu_Templates,
                 isSideMenu ? AppImages.SideMenuTemplates : AppImages.MainMenuTemplates,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Templates.MauiTemplateList())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Templates.MauiTemplateList())));
         }
 
         output.Add(new MainMenuItem(MenuOption.Checklists, AppStrings.MainMenu_Checklists,
                 isSideMenu ? AppImages.SideMenuChecklists : AppImages.MainMenuChecklists,
-                (e, s) => App.AppMainPage = new AppMainPage(new MauiChecklistPage())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new MauiChecklistPage())));
 
         output.Add(new MainMenuItem(MenuOption.Notes, AppStrings.MainMenu_Notes,
                 isSideMenu ? AppImages.SideMenuNotes : AppImages.MainMenuNotes,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Notes.MauiNoteList())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Notes.MauiNoteList())));
 
         output.Add(new MainMenuItem(MenuOption.Inquiry, AppStrings.MainMenu_Inquiry,
                 isSideMenu ? AppImages.SideMenuInquiry : AppImages.MainMenuInquiry,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Inquiry.MauiInquiryListPage())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Inquiry.MauiInquiryListPage())));
 
         output.Add(new MainMenuItem(MenuOption.Posts, AppStrings.MainMenu_Posts,
                 isSideMenu ? AppImages.SideMenuPosts : AppImages.MainMenuPosts,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Posts.MauiPostListPage())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Posts.MauiPostListPage())));
 
         output.Add(new MainMenuItem(MenuOption.NewsFeed, AppStrings.MainMenu_NewsFeed,
                 isSideMenu ? AppImages.SideMenuNews : AppImages.MainMenuNews,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.NewsFeed.NewsFeedPage())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.NewsFeed.NewsFeedPage())));
 
         output.Add(new MainMenuItem(MenuOption.Contacts, AppStrings.MainMenu_Contacts,
                 isSideMenu ? AppImages.SideMenuContacts : AppImages.MainMenuContacts,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Contacts.MauiContactListPage())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.Contacts.MauiContactListPage())));
 
         // no plans icon in AppImages
         output.Add(new MainMenuItem(MenuOption.PlansAndGuides,
                 isSideMenu ? AppStrings.SideMenu_PlansAndGuides : AppStrings.MainMenu_PlansAndGuides, null,
-                (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.PlansAndGuides.PlansAndGuidesListPage())));
+                (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.PlansAndGuides.PlansAndGuidesListPage())));
 
         if (isSideMenu)
         {
             output.Add(new MainMenuItem(MenuOption.MyAccount, AppStrings.MainMenu_MyAccount,
                     isSideMenu ? AppImages.SideMenuMyAccount : AppImages.MainMenuMyAccount,
-                    (e, s) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.MyAccount.MyAccountPage())));
+                    (sender, e) => App.AppMainPage = new AppMainPage(new Jetty_Mobile.Views.MyAccount.MyAccountPage())));
 
             output.Add(new MainMenuItem(MenuOption.Logout, AppStrings.SideMenu_Logout, AppImages.SideMenuLogout,
-                (e, s) => App.AppMainPage = new Jetty_Mobile.Views.Login.LoginPage()));
+                (sender, e) => App.AppMainPage = new Jetty_Mobile.Views.Login.LoginPage()));
         }
 
         return output;

@@ -18,7 +18,7 @@ public partial class JettySearchBar : Border
     AutoSearchHandler _autoSearchHandler = null;
 
     public static readonly BindableProperty SearchTextProperty = BindableProperty.Create("SearchText", typeof(string), typeof(JettySearchBar), default(string), BindingMode.TwoWay);
-    public static readonly BindableProperty _fontsize = BindableProperty.Create("FontSize", typeof(string), typeof(JettySearchBar), _fontsizeVal, BindingMode.TwoWay);
+    public static readonly BindableProperty FontSizeProperty = BindableProperty.Create("FontSize", typeof(string), typeof(JettySearchBar), _fontsizeVal, BindingMode.TwoWay);
 
     public string SearchText
     {
@@ -28,8 +28,8 @@ public partial class JettySearchBar : Border
     
     public string FontSize
     {
-        get => (string)GetValue(_fontsize);
-        set => SetValue(_fontsize, value);
+        get => (string)GetValue(FontSizeProperty);
+        set => SetValue(FontSizeProperty, value);
     }
 
     public event AutoSearchHandler AutoSearchAction
@@ -97,7 +97,6 @@ public partial class JettySearchBar : Border
 
     private async void OnSearchBarTextChanged(object sender, TextChangedEventArgs e)
     {
-        var oldValue = e.OldTextValue ?? string.Empty;
         var newValue = e.NewTextValue ?? string.Empty;
 
         // empty text

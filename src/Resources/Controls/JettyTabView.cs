@@ -15,7 +15,7 @@ internal class JettyTabView : RadTabView
                 new Setter()
                 {
                     Property = TabViewContentBase.BackgroundColorProperty,
-                    Value = (Color)AppColors.TabSelectorBackground
+                    Value = AppColors.TabSelectorBackground
                 }
             }
         };
@@ -43,19 +43,19 @@ internal class JettyTabView : RadTabView
         {
 
             Property = TabViewHeaderItem.TextColorProperty,
-            Value = (Color)AppColors.TabSelectedTextColor
+            Value = AppColors.TabSelectedTextColor
         });
 
         selectedState.Setters.Add(new Setter()
         {
             Property = TabViewHeaderItem.FontSizeProperty,
-            Value = (double)AppDimensions.TabSelectorFontSizeActive
+            Value = AppDimensions.TabSelectorFontSizeActive
         });
 
         selectedState.Setters.Add(new Setter()
         {
             Property = TabViewContentBase.BackgroundColorProperty,
-            Value = (Color)AppColors.TabSelectedBackground
+            Value = AppColors.TabSelectedBackground
         });
 
         selectedState.Setters.Add(new Setter()
@@ -68,19 +68,19 @@ internal class JettyTabView : RadTabView
         {
 
             Property = TabViewHeaderItem.TextColorProperty,
-            Value = (Color)AppColors.TabNonSelectedTextColor
+            Value = AppColors.TabNonSelectedTextColor
         });
 
         normalState.Setters.Add(new Setter()
         {
             Property = TabViewHeaderItem.FontSizeProperty,
-            Value = (double)AppDimensions.TabSelectorFontSize
+            Value = AppDimensions.TabSelectorFontSize
         });
 
         normalState.Setters.Add(new Setter()
         {
             Property = TabViewContentBase.BackgroundColorProperty,
-            Value = (Color)AppColors.TabNonSelectedBackground
+            Value = AppColors.TabNonSelectedBackground
         });
 
         normalState.Setters.Add(new Setter()
@@ -104,17 +104,17 @@ internal class JettyTabView : RadTabView
                 {
 
                     Property = TabViewHeaderItem.TextColorProperty,
-                    Value = (Color)AppColors.TabSelectorText
+                    Value = AppColors.TabSelectorText
                 },
                 new Setter()
                 {
                     Property = TabViewHeaderItem.FontSizeProperty,
-                    Value = (double)AppDimensions.TabSelectorFontSize
+                    Value = AppDimensions.TabSelectorFontSize
                 },
                 new Setter()
                 {
                     Property = TabViewContentBase.BackgroundColorProperty,
-                    Value = (Color)AppColors.TabSelectorBackground
+                    Value = AppColors.TabSelectorBackground
                 },
                 new Setter()
                 {

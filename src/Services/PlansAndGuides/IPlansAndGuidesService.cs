@@ -6,9 +6,9 @@ using System.Threading.Tasks;
 namespace Jetty_Mobile.Services.PlansAndGuides;
 internal interface IPlansAndGuidesService
 {
-    Task<int> CreatePlan(PlanModel post);
-    Task<bool> DeletePlan(PlanModel post);
-    Task<PlanModel> GetPlanDetail(Guid postID);
+    Task<int> CreatePlan(PlanModel plan);
+    Task<bool> DeletePlan(PlanModel plan);
+    Task<PlanModel> GetPlanDetail(Guid planID);
     Task<IEnumerable<PlanModel>> GetPlanList(string searchValue, int skip, int take);
-    Task<bool> UpdatePlan(PlanModel post);
+    Task<bool> UpdatePlan(PlanModel plan);
 }

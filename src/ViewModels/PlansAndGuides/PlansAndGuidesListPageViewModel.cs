@@ -31,10 +31,7 @@ namespace Jetty_Mobile.ViewModels.PlansAndGuides
 
         protected async override Task<IEnumerable<PlanModel>> GetListItems(int skipCount, int takeCount)
         {
-            IEnumerable<PlanModel> results =
-               await _plansAndGuidesService.GetPlanList(SearchBarText, skipCount, takeCount);
-
-            return results;
+            return await _plansAndGuidesService.GetPlanList(SearchBarText, skipCount, takeCount);
         }
         #endregion
 
@@ -42,9 +39,7 @@ namespace Jetty_Mobile.ViewModels.PlansAndGuides
 
         public override async Task<bool> DeleteItem(PlanModel deletedItem)
         {
-            bool success = await _plansAndGuidesService.DeletePlan(SelectedItem!);
-
-            return success;
+            return await _plansAndGuidesService.DeletePlan(SelectedItem!);
         }
         #endregion
     }

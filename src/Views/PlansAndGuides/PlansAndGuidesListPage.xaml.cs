@@ -43,8 +43,8 @@ public partial class PlansAndGuidesListPage : BaseListPage<PlanModel, PlansAndGu
 	{
         try
         {
-            var img = sender as View;
-            var item = img!.BindingContext as PlanModel;
+            var view = sender as View;
+            var item = view!.BindingContext as PlanModel;
             _viewModel.SetSelectedItem(item);
             await Microsoft.Maui.ApplicationModel.DataTransfer.Share.Default.RequestAsync(
                 new Microsoft.Maui.ApplicationModel.DataTransfer.ShareTextRequest
@@ -64,21 +64,21 @@ public partial class PlansAndGuidesListPage : BaseListPage<PlanModel, PlansAndGu
     {
         try
         {
-            double otherAccordStuffHeight = 0;
-            JettyAccordionItem? jai = sender as JettyAccordionItem;
-            var al = jai!.Content as AbsoluteLayout;
-            var view = al!.Children.FirstOrDefault();
-            var ac = jai!.Parent as JettyAccordion;
-            for (int ads = 0; ads < ac!.Items.Count; ads++)
+            double headersHeight = 0;
+            JettyAccordionItem? accordionItem = sender as JettyAccordionItem;
+            var layout = accordionItem!.Content as AbsoluteLayout;
+            var view = layout!.Children.FirstOrDefault();
+            var accordion = accordionItem!.Parent as JettyAccordion;
+            for (int i = 0; i < accordion!.Items.Count; i++)
             {
-                otherAccordStuffHeight += ac!.Items[ads].Header.MinimumHeightRequest;
+                headersHeight += accordion!.Items[i].Header.MinimumHeightRequest;
             }
-            var actualHeight = Height - otherAccordStuffHeight;
-            var actualWidth = jai.Window.Width;
+            var actualHeight = Height - headersHeight;
+            var actualWidth = accordionItem.Window.Width;
 
-            al.SetLayoutFlags(view, AbsoluteLayoutFlags.None);
-            al.SetLayoutBounds(view, new Rect(0, 0, actualWidth, actualHeight));
-            jai.BackgroundColor = Colors.Red;
+            layout.SetLayoutFlags(view, AbsoluteLayoutFlags.None);
+            layout.SetLayoutBounds(view, new Rect(0, 0, actualWidth, actualHeight));
+            accordionItem.BackgroundColor = Colors.Red;
         }
         catch (Exception ex)
         {
