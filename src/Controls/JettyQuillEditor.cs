@@ -657,9 +657,7 @@ public partial class JettyQuillEditor : ContentView
                     try
                     {
                         string value = await QuillEditor.EvaluateJavaScriptAsync("quill.hasFocus()");
-                        bool focused = bool.Parse(value);
-
-                        return focused;
+                        return bool.Parse(value);
                     }
                     catch (Exception ex)
                     {
@@ -689,9 +687,7 @@ public partial class JettyQuillEditor : ContentView
                     try
                     {
                         string value = await QuillEditor.EvaluateJavaScriptAsync("quill.getLength()");
-                        int length = int.Parse(value);
-
-                        return length;
+                        return int.Parse(value);
                     }
                     catch (Exception ex)
                     {
@@ -722,9 +718,7 @@ public partial class JettyQuillEditor : ContentView
                 {
                     try
                     {
-                        string text = await QuillEditor.EvaluateJavaScriptAsync($"quill.getText({index}, {length})");
-
-                        return text;
+                        return await QuillEditor.EvaluateJavaScriptAsync($"quill.getText({index}, {length})");
                     }
                     catch (Exception ex)
                     {
@@ -755,9 +749,7 @@ public partial class JettyQuillEditor : ContentView
                 {
                     try
                     {
-                        string text = await QuillEditor.EvaluateJavaScriptAsync($"quill.getSemanticHTML({index}, {length})");
-
-                        return text;
+                        return await QuillEditor.EvaluateJavaScriptAsync($"quill.getSemanticHTML({index}, {length})");
                     }
                     catch (Exception ex)
                     {

@@ -33,7 +33,7 @@ public class JettyContentPage : ContentPage
 	protected	bool				_isLandscape			{ get => DeviceDisplay.Current.MainDisplayInfo.Orientation == DisplayOrientation.Landscape; }
 	protected	bool				_isPortrait				{ get => !_isLandscape; }
 
-	protected	AppMainPage			_mainPage				{ get =>  App.AppMainPage is AppMainPage ? App.AppMainPage as AppMainPage : null; }
+	protected	AppMainPage			_mainPage				{ get => App.AppMainPage as AppMainPage; }
 	protected	bool				MainPageGestureIsEnabled{ get =>  _mainPage is not null && _mainPage.IsGestureEnabled; set { if (_mainPage is not null)  _mainPage.IsGestureEnabled = value; } }
 	protected	bool				_sideMenuIsOpen			{ get => _mainPage is not null && _mainPage.IsPresented;}
 
@@ -223,7 +223,7 @@ public class JettyContentPage : ContentPage
 
 	protected virtual View CreateTitleView()
 	{
-		JettyLabel titleLabel = new JettyLabel();
+		JettyLabel titleLabel;
 		if (App.IsAndroidDevice)
 		{
 			titleLabel = new JettyLabel()

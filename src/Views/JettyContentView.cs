@@ -55,7 +55,7 @@ namespace Jetty_Mobile.Views
         /// <summary>
         ///     Get a copy of the app's main page.
         /// </summary>
-        protected AppMainPage _mainPage => (App.AppMainPage is AppMainPage) ? App.AppMainPage as AppMainPage : null;
+        protected AppMainPage _mainPage => App.AppMainPage as AppMainPage;
 
         /// <summary>
         ///     Gets a value that determines the ability to swipe and show the Flyout or hide the Flyout.
@@ -164,9 +164,9 @@ namespace Jetty_Mobile.Views
                 }
 #endif
             }
-            catch (Exception e2)
+            catch (Exception ex)
             {
-                ErrLog.Log(e2);
+                ErrLog.Log(ex);
             }
 
             #endregion

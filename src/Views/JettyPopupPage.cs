@@ -82,7 +82,7 @@ namespace Jetty_Mobile.Views
             BackgroundClicked += OnBackgroundClicked;
 
             // Full-screen semi-transparent background 
-            BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb("#7f000000");
+            BackgroundColor = AppColors.DimBackground;
 
             // Background clicks are handled below
             CloseWhenBackgroundIsClicked = false;
@@ -245,9 +245,9 @@ namespace Jetty_Mobile.Views
                 }
 #endif
             }
-            catch (Exception e2)
+            catch (Exception ex)
             {
-                ErrLog.Log(e2);
+                ErrLog.Log(ex);
             }
         }
 

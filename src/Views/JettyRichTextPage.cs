@@ -255,7 +255,7 @@ namespace Jetty_Mobile.Views
                 try
                 {
                     // Update the RTE content
-                    TemplateModel templateSelected = message.ItemSelected as TemplateModel;
+                    TemplateModel templateSelected = message.ItemSelected;
                     UpdateRichTextContent(templateSelected.titleText, templateSelected.content.raw);
                 }
                 catch (Exception ex)
@@ -303,7 +303,7 @@ namespace Jetty_Mobile.Views
                 try
                 {
                     // Update the RTE content
-                    TalkingPointModel selectedItem = message.ItemSelected as TalkingPointModel;
+                    TalkingPointModel selectedItem = message.ItemSelected;
                     UpdateRichTextContent(selectedItem.titleText, selectedItem.content.raw);
                 }
                 catch (Exception ex)

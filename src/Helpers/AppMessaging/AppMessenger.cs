@@ -21,11 +21,7 @@ namespace Jetty_Mobile.Helpers.AppMessaging
         public bool IsRegistered<TMessage>(object recipient)
         where TMessage : BaseMessage
         {
-            bool ret;
-
-            ret = _wMessenger.IsRegistered<TMessage>(recipient);
-
-            return ret;
+            return _wMessenger.IsRegistered<TMessage>(recipient);
         }
 
         public void Register<TMessage>(object recipient, MessageHandler<object, TMessage> handler)

@@ -1,6 +1,6 @@
 namespace Jetty_Mobile.Helpers.Constants
 {
-    public static partial class PrinelorUrlConstants
+    public static class PrinelorUrlConstants
     {
         private static string WORDPRESS_SITE_URL => ServiceEndpointUrls.BaseApiAddress + "/";
         public static string TestConnection => WORDPRESS_SITE_URL + "prinelor/v1/test_connection";

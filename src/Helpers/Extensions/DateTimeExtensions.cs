@@ -667,18 +667,14 @@ namespace Jetty_Mobile.Helpers.Extensions
         public static DateTime ToDateTime(this long unixTimeStamp)
         {
 
-            DateTime dtDateTime = _unixEpoch;
-            dtDateTime = dtDateTime.AddSeconds(unixTimeStamp).ToLocalTime();
-
-            return dtDateTime;
+            return _unixEpoch.AddSeconds(unixTimeStamp).ToLocalTime();
 
         }
 
         public static long ToUnixTimeSeconds(this DateTime dateTime)
         {
 
-            long unixTimestamp = Convert.ToInt64((dateTime.ToUniversalTime() - _unixEpoch).TotalSeconds);
-            return unixTimestamp;
+            return Convert.ToInt64((dateTime.ToUniversalTime() - _unixEpoch).TotalSeconds);
 
         }
 

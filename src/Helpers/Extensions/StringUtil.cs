@@ -114,8 +114,7 @@ namespace Jetty_Mobile.Helpers.Utility
 
             if (stripHTML)
             {
-                var replacedText = HtmlUtil.StripTags(newText);
-                newText = replacedText;
+                newText = HtmlUtil.StripTags(newText);
             }
 
             return newText;

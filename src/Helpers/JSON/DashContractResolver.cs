@@ -6,8 +6,8 @@ namespace Jetty_Mobile.Helpers.JSON
     {
         protected override string ResolvePropertyName(string propertyName)
         {
-            var startUnderscores = System.Linq.Enumerable.Count(propertyName.Skip(1), char.IsUpper);
-            var chars = new char[propertyName.Length + startUnderscores];
+            var dashCount = System.Linq.Enumerable.Count(propertyName.Skip(1), char.IsUpper);
+            var chars = new char[propertyName.Length + dashCount];
             chars[0] = char.ToLowerInvariant(propertyName[0]);
             var i = 1;
 

@@ -34,10 +34,7 @@ public static class DateTimeUtils
     {
         try
         {
-            string result = string.Empty;
-            result = value.AsTimeAgo();
-
-            return result;
+            return value.AsTimeAgo();
         }
         catch
         {

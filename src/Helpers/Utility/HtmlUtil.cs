@@ -133,9 +133,7 @@ public static class HtmlUtil
     public static string StripLinefeeds(string html)
     {
         string backslash = @"\";
-        string result = "";
-
-        result = html.Replace(backslash + "r", "");
+        string result = html.Replace(backslash + "r", "");
         result = result.Replace(backslash + "n", "");
         result = result.Replace("\r", "");
         result = result.Replace("\n", "");
@@ -223,7 +221,6 @@ public static class HtmlUtil
         string lineFeed = backslash + "n";
         string carriageReturn = backslash + "r";
 
-        string result = "";
         int tableIndex = 0;
         int rowIndex = 0;
         int cellIndex = 0;
@@ -377,16 +374,13 @@ public static class HtmlUtil
             }
         }
 
-        result = DetokenizeHTML(tokens);
-        return result;
+        return DetokenizeHTML(tokens);
     }
 
     public static string RestoreHTML(string html)
     {
         string backslash = @"\";
         string lineFeed = backslash + "n";
-
-        string result = "";
 
         List<string> tokens = TokenizeHTML(html);
 
@@ -422,16 +416,13 @@ public static class HtmlUtil
             }
         }
 
-        result = DetokenizeHTML(tokens);
-        return result;
+        return DetokenizeHTML(tokens);
     }
 
     public static string JavascriptStringEncode(string text)
     {
         string backslash = @"\";
-        string result = "";
-
-        result = text.Replace(backslash, backslash + backslash);
+        string result = text.Replace(backslash, backslash + backslash);
         result = result.Replace("\r", backslash + "r");
         result = result.Replace("\n", backslash + "n");
         result = result.Replace("`", "'");
@@ -444,9 +435,7 @@ public static class HtmlUtil
     public static string JavascriptStringDecode(string text)
     {
         string backslash = @"\";
-        string result = "";
-
-        result = text.Replace(@"\u003C", "<");
+        string result = text.Replace(@"\u003C", "<");
         result = result.Replace(@"\u003c", "<");
         result = result.Replace(@"\u003E", ">");
         result = result.Replace(@"\u003e", ">");

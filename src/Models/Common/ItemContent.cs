@@ -22,15 +22,13 @@ namespace Jetty_Mobile.Models.Common
 
 		public static ItemContent BuildSampleContent(string content)
 		{
-			ItemContent retVal = new ItemContent()
+			return new ItemContent()
 									{
 										raw = content,
 										rendered = content,
 										@protected = false,
 										block_version = 0
 									};
-
-			return retVal;
 		}
 
 		public static string RawValueOrDefault(ItemContent content,

@@ -70,7 +70,7 @@ public abstract class Element : BindableObject, IElement, IVisualTreeElement
         foreach (var child in _logical.ToArray()) SetInheritedBindingContext(child, context);
     }
 
-    /// <summary>The children the host sees (see the shared contract); by default the visual logical children in order.</summary>
+    /// <summary>The children the host sees; by default the visual logical children in order.</summary>
     internal virtual IEnumerable<Element> VisualChildren => _logical.Where(c => !_nonVisual.Contains(c)).OfType<Element>();
 
     public IReadOnlyList<IVisualTreeElement> GetVisualChildren() => VisualChildren.Where(c => c != null).Cast<IVisualTreeElement>().ToList();

@@ -29,7 +29,7 @@ namespace Microsoft.Maui.Controls.Hosting
 
 namespace Microsoft.Maui.Controls.Compatibility.Hosting
 {
-    public static class MauiAppBuilderExtensions
+    public static class AppHostBuilderExtensions
     {
         public static MauiAppBuilder UseMauiCompatibility(this MauiAppBuilder builder) => builder;
     }

@@ -65,7 +65,7 @@ public static class FontsMauiAppBuilderExtensions
     }
 }
 
-public static class MauiHandlersMauiAppBuilderExtensions
+public static class HandlerMauiAppBuilderExtensions
 {
     public static MauiAppBuilder ConfigureMauiHandlers(this MauiAppBuilder builder, Action<IMauiHandlersCollection> configureDelegate)
     {

@@ -7,7 +7,7 @@ namespace Microsoft.Maui
     public interface IApplication : IElement { }
     public interface IWindow : IElement { }
 
-    /// <summary>The visual tree as the host walks it (see the shared contract).</summary>
+    /// <summary>The visual tree as the host walks it.</summary>
     public interface IVisualTreeElement
     {
         IReadOnlyList<IVisualTreeElement> GetVisualChildren();

@@ -22,9 +22,3 @@ namespace Telerik.Maui.Controls.Compatibility.ListView
     // The app imports this namespace but uses nothing from it.
     internal static class ListViewMarker { }
 }
-
-namespace Telerik.Maui.Controls.Compatibility.RadialGauge
-{
-    // The app imports this namespace but uses nothing from it.
-    internal static class RadialGaugeMarker { }
-}

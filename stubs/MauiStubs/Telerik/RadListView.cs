@@ -74,7 +74,6 @@ public class RadListView : View
     public DataTemplate ItemSwipeContentTemplate { get => (DataTemplate)GetValue(ItemSwipeContentTemplateProperty); set => SetValue(ItemSwipeContentTemplateProperty, value); }
     public ObservableCollection<FilterDescriptorBase> FilterDescriptors => _filterDescriptors;
 
-    public bool IsSwiped => _swipedItem != null;
     private object _swipedItem;
 
     // stand-in: the item views (cells or views made from ItemTemplate, BindingContext = item), in order, after filtering
@@ -110,19 +109,13 @@ public class RadListView : View
     }
 
     // ==== methods the app calls
-    public void EndRefresh() => EndRefresh(true);
     public void EndRefresh(bool shouldAnimate) => IsPullToRefreshActive = false;
-
-    public void EndItemSwipe() => EndItemSwipe(true);
 
     public void EndItemSwipe(bool isAnimated)
     {
         _swipedItem = null;
         SetSwipeContent(null);
-        OnPropertyChanged(nameof(IsSwiped));
     }
-
-    public void CancelAutoUnswipe() { }
 
     public void ScrollItemIntoView(object item) { }
 
@@ -153,7 +146,6 @@ public class RadListView : View
             return false;
         _swipedItem = item;
         SetSwipeContent(ItemSwipeContentTemplate?.CreateContent(item, this) as Element);
-        OnPropertyChanged(nameof(IsSwiped));
         ItemSwipeCompleted?.Invoke(this, new ItemSwipeCompletedEventArgs(item, offset));
         return true;
     }
