@@ -8,7 +8,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 8: checklists from the server, their tasks, ticking a task, search and refresh, opening and sharing a checklist.
+// Checklists from the server, their tasks, ticking a task, search and refresh, opening and sharing a checklist.
 [Collection("App")]
 public class ChecklistTests(AppFixture app)
 {

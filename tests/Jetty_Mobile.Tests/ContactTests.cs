@@ -7,7 +7,7 @@ using Telerik.Maui.Controls.Compatibility.DataControls;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 13: contacts (WordPress users with their tags, subscriptions and groups), filters, detail/edit, email/call/text.
+// Contacts (WordPress users with their tags, subscriptions and groups), filters, detail/edit, email/call/text.
 [Collection("App")]
 public class ContactTests(AppFixture app)
 {

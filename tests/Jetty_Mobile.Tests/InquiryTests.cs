@@ -9,7 +9,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 10: inquiries — the list by status, an inquiry's details, status/owner/categories, tags, activities, the contact.
+// Inquiries — the list by status, an inquiry's details, status/owner/categories, tags, activities, the contact.
 [Collection("App")]
 public class InquiryTests(AppFixture app)
 {

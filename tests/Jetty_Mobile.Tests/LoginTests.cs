@@ -10,7 +10,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 4: login domains, logging in against the replacement server, the main menu, logging out.
+// Login domains, logging in against the replacement server, the main menu, logging out.
 [Collection("App")]
 public class LoginTests(AppFixture app)
 {

@@ -6,7 +6,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 5: my account (view, edit and save), the auto-save setting, refreshing the local cache.
+// My account (view, edit and save), the auto-save setting, refreshing the local cache.
 [Collection("App")]
 public class MyAccountTests(AppFixture app)
 {

@@ -2,7 +2,7 @@ using System.Text.Json.Nodes;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 12: the news feed (the site's media-monitor settings, then the Notified listen API on the replacement server).
+// The news feed (the site's media-monitor settings, then the Notified listen API on the replacement server).
 [Collection("App")]
 public class NewsFeedTests
 {

@@ -6,7 +6,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 9: my note, the status board (the others' notes), opening and editing a note, deleting one.
+// My note, the status board (the others' notes), opening and editing a note, deleting one.
 [Collection("App")]
 public class NoteTests(AppFixture app)
 {

@@ -4,7 +4,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 14: plans and guides (list, open, delete, share) against the replacement server.
+// Plans and guides (list, open, delete, share) against the replacement server.
 [Collection("App")]
 public class PlansAndGuidesTests(AppFixture app)
 {

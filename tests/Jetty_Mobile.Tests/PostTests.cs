@@ -13,7 +13,7 @@ using PhoneHost;
 
 namespace Jetty_Mobile.Tests;
 
-// Issue 11: posts with approvers: list, open and edit (post, approval, taxonomy tabs), create, delete, share.
+// Posts with approvers: list, open and edit (post, approval, taxonomy tabs), create, delete, share.
 [Collection("App")]
 public class PostTests(AppFixture app)
 {
